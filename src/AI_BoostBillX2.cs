@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AI_BoostBillX2 : MonoBehaviour {
+	
+	
+	
+	void Start() {}
+	
+	void Update() {}
+	
+}

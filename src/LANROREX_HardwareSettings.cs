@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LANROREX_HardwareSettings : MonoBehaviour {
+	
+	
+	void Start () {
+	}
+}

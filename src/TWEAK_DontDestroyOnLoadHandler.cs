@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TWEAK_DontDestroyOnLoadHandler : MonoBehaviour {
+	
+	void Awake ()
+	{
+	}
+}
