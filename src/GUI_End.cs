@@ -46,6 +46,7 @@ public class GUI_End : GUI_Base {
 	public UILabel 			lblRankCoins;
 	private int				iCoins;
 	private int				iDistance;
+	private int				iScore;
 	private bool			bAchievmentToDisplay;
 	private bool			bDataReceived;
 
@@ -202,6 +203,7 @@ public class GUI_End : GUI_Base {
 		lblCoins.text = _iCoins.ToString("n0") + string.Empty;
 		iCoins = _iCoins;
 		iDistance = _iDistance;
+		iScore = _iScore;
 
 		lblNonosAmount.text = LANROREX_StaticFunctions.GetDataManager().GetNbNonos() + string.Empty;
 
@@ -224,6 +226,7 @@ public class GUI_End : GUI_Base {
 	 */
 	private void StartScoreIncrement()
 	{
+		GetComponent<TWEAK_NumberIncrement>().StartNumberIncrement(iScore, ScoreIncremented, 1f, 0.05f, ScoreIncrementEnded);
 	}
 
 	/*
@@ -236,6 +239,7 @@ public class GUI_End : GUI_Base {
 
 	private void ScoreIncremented(string _sScore)
 	{
+		lblTotalScore.text = int.Parse(_sScore).ToString("n0") + " " + Language.Get("RESULTS_PTS");
 		tweenScoreLbl.Reset();
 		tweenScoreLbl.Play(true);
 	}

@@ -104,6 +104,7 @@ public class GUI_Login : GUI_Base
 
 	public void OnBtnCheckBoxCliked (bool bCheckStatus)
 	{
+		PlayerPrefs.SetString ("RememberMe", bCheckStatus ? "true" : "false");
 		if (evtBtnCheckBoxCliked != null) {
 			evtBtnCheckBoxCliked (this);
 		}

@@ -52,7 +52,7 @@ public class GUI_Options : GUI_Base
 
     void UpdateSndButton ()
     {
-        if (PlayerPrefs.GetInt ("CfgSound") == 1) {
+        if (PlayerPrefs.GetInt ("CfgSound", 1) == 1) {
             sprtSound.spriteName = "picto_son_on";
         } else {
             sprtSound.spriteName = "picto_son_off";
@@ -61,7 +61,7 @@ public class GUI_Options : GUI_Base
 
     void UpdateMusicButton ()
     {
-        if (PlayerPrefs.GetInt ("CfgMusic") == 1) {
+        if (PlayerPrefs.GetInt ("CfgMusic", 1) == 1) {
             sprtMusics.spriteName = "picto_musique_on";
         } else {
             sprtMusics.spriteName = "picto_musique_off";
@@ -84,7 +84,7 @@ public class GUI_Options : GUI_Base
 
     public void OnBtnSoundClicked ()
     {
-        if (PlayerPrefs.GetInt ("CfgSound") == 1) {
+        if (PlayerPrefs.GetInt ("CfgSound", 1) == 1) {
             PlayerPrefs.SetInt ("CfgSound", 0);
         } else {
             PlayerPrefs.SetInt ("CfgSound", 1);
@@ -95,7 +95,7 @@ public class GUI_Options : GUI_Base
 
     public void OnBtnMusicClicked ()
     {
-        if (PlayerPrefs.GetInt ("CfgMusic") == 1) {
+        if (PlayerPrefs.GetInt ("CfgMusic", 1) == 1) {
             PlayerPrefs.SetInt ("CfgMusic", 0);
         } else {
             PlayerPrefs.SetInt ("CfgMusic", 1);
