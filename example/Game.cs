@@ -143,7 +143,11 @@ namespace Example
 				switch (a[0].ToLowerInvariant())
 				{
 					case "wait": RunFor(Num(a[1])); break;
-					case "click": Click(a[1], a.Length > 2 ? int.Parse(a[2]) : 1); break;
+					case "click":
+						int n;
+						bool bN = a.Length > 2 && int.TryParse(a[a.Length - 1], out n);
+						Click(string.Join(" ", a, 1, a.Length - (bN ? 2 : 1)), bN ? int.Parse(a[a.Length - 1]) : 1);
+						break;
 					case "type": Type(a[1], Rest(line, 2)); break;
 					case "check": Check(a[1], a[2] == "on"); break;
 					case "key": Key(a[1]); break;
@@ -162,7 +166,6 @@ namespace Example
 					case "load": Application.LoadLevel(a[1]); break;
 					case "show": Print(Render()); break;
 					case "quit": return false;
-					case "dump": foreach (GameObject g in Host.SceneObjects) if (g.transform.parent == null) Dump(g.transform, ""); break;
 					default: Print("? commands: wait S | click BUTTON [N] | type INPUT TEXT | check BOX on|off | key left|right|up|down | axis NAME V [S] | swipe DIR | send OBJ METHOD [ARG] | pause on|off | screen W H | load SCENE | show | quit"); break;
 				}
 			}
@@ -182,12 +185,6 @@ namespace Example
 		{
 			string[] p = line.Trim().Split(new[] { ' ', '\t' }, n + 1, StringSplitOptions.RemoveEmptyEntries);
 			return p.Length > n ? p[n] : "";
-		}
-
-		static void Dump(Transform t, string ind)
-		{
-			Print(ind + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.gameObject.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
-			if (ind.Length < 6) foreach (Transform c in t) Dump(c, ind + "  ");
 		}
 
 		static float Num(string s)
@@ -220,7 +217,7 @@ namespace Example
 
 		static void Send(string obj, string method, string arg)
 		{
-			GameObject go = Host.SceneObjects.FirstOrDefault(g => g.name == obj);
+			GameObject go = Host.SceneObjects.FirstOrDefault(g => g.name == obj || g.name == obj + "(Clone)");
 			if (go == null)
 			{
 				Print("? no object " + obj);

@@ -499,6 +499,7 @@ namespace Example
 
 		static void Level1()
 		{
+			DropOldScreens();
 			Resources();
 			SetLayers();
 			LevelPrefabs lp = Track();

@@ -156,6 +156,24 @@ namespace Example
 			});
 		}
 
+		// In Unity the screens of a scene whose root already lived stay out of the root (see Menu) and go
+		// with the scene; here they are under the live root, so they go when the next scene is built.
+		static void DropOldScreens()
+		{
+			GameObject live = GameObject.FindGameObjectWithTag("GUIRoot");
+			if (live == null)
+			{
+				return;
+			}
+			foreach (Transform t in live.transform)
+			{
+				if (t.GetComponent<GUI_Base>() != null && !t.CompareTag("GUI_Loading"))
+				{
+					Object.Destroy(t.gameObject);
+				}
+			}
+		}
+
 		static void Menu(LANROREX_BaseMenu menu)
 		{
 			// The menus keep goRoot (the prefab) when a root already lives (LANROREX_BaseMenu.CreateUICamera) and
@@ -280,11 +298,13 @@ namespace Example
 
 		static void Loading()
 		{
+			DropOldScreens();
 			Add<TWEAK_Loader>("Loader");
 		}
 
 		static void MainMenu()
 		{
+			DropOldScreens();
 			Resources();
 			LANROREX_VariableStore store = Store("music_menu");
 			store.scrptInputManager = Add<LANROREX_InputManager>("InputManager");
@@ -310,6 +330,7 @@ namespace Example
 
 		static void EndMenu()
 		{
+			DropOldScreens();
 			Resources();
 			Store("music_menu");
 			Creator();

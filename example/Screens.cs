@@ -210,7 +210,7 @@ namespace Example
 				TWEAK_BoostIcone bi = icon.AddComponent<TWEAK_BoostIcone>();
 				icon.AddComponent<AI_BoostBillX2>();
 				Ui.Fill(bi, icon);
-				Ui.MakeButton(icon, icon, "OnBtnBoost", "Boost");
+				Ui.MakeButton(icon, icon, "OnBtnBoost", "Boost", false);
 				Host.MakePrefab(icon);
 				s.goBtnIconeBoostPrefab = icon;
 				s.sprtBillz.spriteName = "billz";

@@ -189,7 +189,7 @@ namespace Example
 		}
 
 		// Makes go a button that sends function to target when clicked; its label reads text.
-		public static GameObject MakeButton(GameObject go, GameObject target, string function, string text)
+		public static GameObject MakeButton(GameObject go, GameObject target, string function, string text, bool bLabel = true)
 		{
 			go.name = text;
 			if (go.GetComponent<Collider>() == null)
@@ -202,7 +202,7 @@ namespace Example
 			msg.functionName = function;
 			go.AddComponent<UIButtonScale>();
 			go.AddComponent<UIButtonSound>();
-			if (go.GetComponentInChildren<UILabel>() == null && go.GetComponent<UIInput>() == null)
+			if (bLabel && go.GetComponentInChildren<UILabel>() == null && go.GetComponent<UIInput>() == null)
 			{
 				GameObject l = Child(go, "lbl" + text);
 				l.AddComponent<UILabel>().text = text;

@@ -92,6 +92,7 @@ public class GUI_Billz : GUI_Base
 	{
 		if (data["status"].ToString() == "success")
 		{
+			LANROREX_StaticFunctions.GetStoreKit().RecoverItems(this.gameObject, "OnResponseFromBillReceived");
 		}
 		else
 		{
@@ -126,6 +127,7 @@ public class GUI_Billz : GUI_Base
 	{
 		if (data["status"].ToString() == "success")
 		{
+			LANROREX_StaticFunctions.GetStoreKit().BuyItem(sCurItemToBuyName, this.gameObject, "OnResponseFromBillReceived");
 		}
 		else
 		{

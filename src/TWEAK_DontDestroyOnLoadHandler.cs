@@ -4,5 +4,6 @@ public class TWEAK_DontDestroyOnLoadHandler : MonoBehaviour {
 	
 	void Awake ()
 	{
+		DontDestroyOnLoad (gameObject);
 	}
 }

@@ -38,6 +38,7 @@ public class TWEAK_Sound : MonoBehaviour
 		AudioSource asSource = _goHost.AddComponent<AudioSource>();
 		asSource.clip = GetLanrorexSound().GetSoundByName(_sSoundName);
 		asSource.loop = _bLoop;
+		asSource.playOnAwake = false;
 
 		Sound sSound = new Sound();
 		sSound.asSource = asSource;
