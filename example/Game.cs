@@ -60,7 +60,7 @@ namespace Example
 		static double dChange, dTextChange;
 		static bool bPending;
 		static double dNextRunLine;
-		static AC.eGameState lastState = (AC.eGameState)(-1);
+		static int iLastState = -1;
 		static int iExternal, iUrls;
 
 		public static void Start(Options o)
@@ -81,7 +81,7 @@ namespace Example
 			sScene = "";
 			sPrintedScreens = "";
 			bPending = false;
-			lastState = (AC.eGameState)(-1);
+			iLastState = -1;
 			iExternal = iUrls = 0;
 			Application.LoadLevel("Benchmark");
 			dNextFrame = swClock.Elapsed.TotalSeconds;
@@ -491,10 +491,9 @@ namespace Example
 			double now = swClock.Elapsed.TotalSeconds;
 			if (iFrame % 6 == 0)
 			{
-				string set = Render(true);
-				if (set != sPrintedScreens || bPending)
+				string text = Render(true);
+				if (text != sPrintedScreens || bPending)
 				{
-					string text = set;
 					if (!bPending)
 					{
 						bPending = true;
@@ -506,10 +505,10 @@ namespace Example
 						sPendingText = text;
 						dTextChange = now;
 					}
-					if (now - dTextChange >= 0.4 || now - dChange >= 2.5)
+					if (now - dTextChange >= 0.3 || now - dChange >= 2.5)
 					{
 						bPending = false;
-						sPrintedScreens = set;
+						sPrintedScreens = text;
 						Print(text.Length > 0 ? Render() : "(no screen)");
 					}
 				}
@@ -518,14 +517,14 @@ namespace Example
 			LANROREX_GameManager gm = store != null ? store.scrptGameManager : null;
 			if (gm == null)
 			{
-				lastState = (AC.eGameState)(-1);
+				iLastState = -1;
 				return;
 			}
-			if (gm.state != lastState && (int)lastState != -1 || lastState == (AC.eGameState)(-1) && gm.state != AC.eGameState.Preloading)
+			if ((int)gm.state != iLastState && (iLastState != -1 || gm.state != AC.eGameState.Preloading))
 			{
 				Print("-- game " + gm.state);
 			}
-			lastState = gm.state;
+			iLastState = (int)gm.state;
 			bool running = gm.state == AC.eGameState.Play || gm.state == AC.eGameState.Intro || gm.state == AC.eGameState.Tutorial || gm.state == AC.eGameState.LooseAnimation;
 			if (running && store.scrptPlayer != null && now >= dNextRunLine)
 			{
@@ -555,12 +554,14 @@ namespace Example
 					continue;
 				}
 				Vector3 d = go.transform.position - t.position;
-				float along = Vector3.Dot(d, t.forward);
-				if (along < -1f || along > 60f)
+				float dist = d.magnitude;
+				if (Vector3.Dot(d, t.forward) < -1f || dist > 60f)
 				{
 					continue;
 				}
-				int lane = side + Mathf.RoundToInt(Vector3.Dot(d, t.right) / Scenes.W);
+				// Obstacles know their lane; bonuses and walkers are placed by where they are.
+				int lane = m != null && go.GetComponent<TWEAK_MovingPnj>() == null ? (int)m.eMalusSide
+					: side + Mathf.RoundToInt(Vector3.Dot(d, t.right) / Scenes.W);
 				string what = m == null ? (b.bonusType == AC.eBonusType.Coins ? "$" : "bone")
 					: m.malusType == AC.eMalusType.Hole ? "HOLE(jump)" : m.malusType == AC.eMalusType.Slide ? "BAR(slide)"
 					: go.GetComponent<TWEAK_MovingPnj>() != null ? "WALKER" : "WALL";
@@ -568,7 +569,7 @@ namespace Example
 				{
 					if (l == lane || (m != null && m.iCellSize == 3))
 					{
-						ahead[l].Add(new KeyValuePair<float, string>(along, what));
+						ahead[l].Add(new KeyValuePair<float, string>(dist, what));
 					}
 				}
 			}

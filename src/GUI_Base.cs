@@ -66,8 +66,14 @@ public class GUI_Base : MonoBehaviour
 
 		if (_bHide)
 		{
-			NGUITools.SetActive(gameObject, false);
+			// Hidden once its Start has run, as the screens set themselves up there
+			Invoke("HideOnceStarted", 0f);
 		}
+	}
+
+	private void HideOnceStarted()
+	{
+		NGUITools.SetActive(gameObject, false);
 	}
 
 	public void SetGUIWaiter(GUI_Waiter _scrptGUIWaiter)
@@ -139,6 +145,7 @@ public class GUI_Base : MonoBehaviour
 	private void Show(GUI_Base _scrptPreviousGUI)
 	{
 		scrptPreviousGUI = _scrptPreviousGUI;
+		CancelInvoke("HideOnceStarted");
 		NGUITools.SetActive(gameObject, true);
 		EnableButtons();
 		GuiShown();

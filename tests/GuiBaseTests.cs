@@ -42,6 +42,8 @@ public class GuiBaseTests
 		NewScene();
 		GUI_Loading a = MakeScreen<GUI_Loading>("A");
 		GUI_Loading b = MakeScreen<GUI_Loading>("B");
+		Assert.True(a.gameObject.active);
+		Host.Frame();
 		Assert.False(a.gameObject.active);
 		Assert.Same(root.transform, a.transform.parent);
 
