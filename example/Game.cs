@@ -324,7 +324,7 @@ namespace Example
 			}
 		}
 
-		// The screens shown: active, and not on their way out.
+		// The screens shown: active, and in place or on their way in (not parked aside, not on their way out).
 		public static List<GUI_Base> ShownScreens()
 		{
 			List<GUI_Base> l = new List<GUI_Base>();
@@ -334,7 +334,7 @@ namespace Example
 				if (g != null && go.activeInHierarchy && !(g is GUI_Cursor))
 				{
 					TweenPosition tp = go.GetComponent<TweenPosition>();
-					if (tp == null || !tp.enabled || tp.to == Vector3.zero)
+					if ((tp != null && tp.enabled ? tp.to.x : go.transform.localPosition.x) == 0f)
 					{
 						l.Add(g);
 					}
@@ -440,7 +440,8 @@ namespace Example
 				List<string> more = new List<string>();
 				foreach (UIInput i in scr.GetComponentsInChildren<UIInput>())
 				{
-					more.Add(i.name.Replace("input", "") + "='" + i.text + "'");
+					string sName = i.name.Replace("input", "");
+					more.Add(sName + "='" + (sName.Contains("Pass") ? new string('*', i.text.Length) : i.text) + "'");
 				}
 				foreach (UICheckbox c in scr.GetComponentsInChildren<UICheckbox>())
 				{

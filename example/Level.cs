@@ -111,28 +111,10 @@ namespace Example
 		static AI_Block Block(string name, AC.eBlockType type, bool start)
 		{
 			GameObject go = new GameObject(name);
-			go.layer = LayerBlock;
-			Box(go, new Vector3(0f, 2f, 0f), type == AC.eBlockType.I ? new Vector3(3f * W + 4f, 4f, S + 1f) : new Vector3(S + 1f, 4f, S + 1f));
-			AI_Block b = go.AddComponent<AI_Block>();
-			b.blockType = type;
-			b.tiAvailablePath = new[] { 1, 1, 1 };
-			b.iPercentApparationRate = 100;
-			b.iNbOccurence = 1;
-			b.bCantBeFliped = start || type == AC.eBlockType.T;
-			b.fFlipAngle = type == AC.eBlockType.L ? 90f : 180f;
-			AC.eSide[] sides = { AC.eSide.Left, AC.eSide.Middle, AC.eSide.Right };
-			BezierSplineComponent[] n = new BezierSplineComponent[3], f = new BezierSplineComponent[3];
-			for (int c = 0; c < 3; c++)
-			{
-				n[c] = Spline(go, "Lane" + sides[c], LaneOf(type, c, false), sides[c]);
-				f[c] = Spline(go, "LaneFlipped" + sides[c], LaneOf(type, c, type != AC.eBlockType.T), sides[c]);
-			}
-			b.tSplineLeft = n[0]; b.tSplineMiddle = n[1]; b.tSplineRight = n[2];
-			b.tSplineFlippedLeft = f[0]; b.tSplineFlippedMiddle = f[1]; b.tSplineFlippedRight = f[2];
+			AI_Block b = TrackBlock(go, type, start || type == AC.eBlockType.T);
 			string sPlacer = start ? null : "Placer_" + type;
 			b.tsLanrorexElementsName = start ? new string[0] : new[] { sPlacer };
 			b.tsLanrorexElementsNameFlipped = start ? new string[0] : new[] { type == AC.eBlockType.T ? sPlacer : sPlacer + "_Flipped" };
-			Thing(go, "Ground", Vector3.zero);
 			if (type == AC.eBlockType.I && !start)
 			{
 				TWEAK_BlockTrouPosition holes = go.AddComponent<TWEAK_BlockTrouPosition>();
@@ -176,6 +158,32 @@ namespace Example
 				zone.AddComponent<TWEAK_AmbianceSwitcher>().sAmbianceName = "ambiance_park";
 			}
 			Prefab(go);
+			return b;
+		}
+
+		// The part of a block the runner goes on: the collider the spline follower meets and the lane splines.
+		static AI_Block TrackBlock(GameObject go, AC.eBlockType type, bool cantFlip)
+		{
+			go.layer = LayerBlock;
+			Box(go, new Vector3(0f, 2f, 0f), type == AC.eBlockType.I ? new Vector3(3f * W + 4f, 4f, S + 1f) : new Vector3(S + 1f, 4f, S + 1f));
+			AI_Block b = go.AddComponent<AI_Block>();
+			b.blockType = type;
+			b.tiAvailablePath = new[] { 1, 1, 1 };
+			b.iPercentApparationRate = 100;
+			b.iNbOccurence = 1;
+			b.bCantBeFliped = cantFlip;
+			b.tsLanrorexElementsName = b.tsLanrorexElementsNameFlipped = new string[0];
+			b.fFlipAngle = type == AC.eBlockType.L ? 90f : 180f;
+			AC.eSide[] sides = { AC.eSide.Left, AC.eSide.Middle, AC.eSide.Right };
+			BezierSplineComponent[] n = new BezierSplineComponent[3], f = new BezierSplineComponent[3];
+			for (int c = 0; c < 3; c++)
+			{
+				n[c] = Spline(go, "Lane" + sides[c], LaneOf(type, c, false), sides[c]);
+				f[c] = Spline(go, "LaneFlipped" + sides[c], LaneOf(type, c, type != AC.eBlockType.T), sides[c]);
+			}
+			b.tSplineLeft = n[0]; b.tSplineMiddle = n[1]; b.tSplineRight = n[2];
+			b.tSplineFlippedLeft = f[0]; b.tSplineFlippedMiddle = f[1]; b.tSplineFlippedRight = f[2];
+			Thing(go, "Ground", Vector3.zero);
 			return b;
 		}
 
@@ -605,24 +613,12 @@ namespace Example
 			spawner.tag = "SpawnerTutorial";
 			spawner.transform.localPosition = new Vector3(0f, 0f, -S / 2f);
 			LANROREX_Tutorial tuto = root.AddComponent<LANROREX_Tutorial>();
-			int n = 5;
-			tuto.tscrptBlocks = new AI_Block[n];
-			for (int i = 0; i < n; i++)
+			tuto.tscrptBlocks = new AI_Block[5];
+			for (int i = 0; i < tuto.tscrptBlocks.Length; i++)
 			{
 				GameObject go = Ui.Child(root, "TutorialBlock" + i);
-				go.layer = LayerBlock;
 				go.transform.localPosition = new Vector3(0f, 0f, i * S);
-				Box(go, new Vector3(0f, 2f, 0f), new Vector3(3f * W + 4f, 4f, S + 1f));
-				AI_Block b = go.AddComponent<AI_Block>();
-				b.blockType = AC.eBlockType.I;
-				b.tiAvailablePath = new[] { 1, 1, 1 };
-				b.bCantBeFliped = true;
-				b.tsLanrorexElementsName = new string[0];
-				b.tsLanrorexElementsNameFlipped = new string[0];
-				b.tSplineLeft = b.tSplineFlippedLeft = Spline(go, "LaneLeft", Lane(0, -W), AC.eSide.Left);
-				b.tSplineMiddle = b.tSplineFlippedMiddle = Spline(go, "LaneMiddle", Lane(0, 0f), AC.eSide.Middle);
-				b.tSplineRight = b.tSplineFlippedRight = Spline(go, "LaneRight", Lane(0, W), AC.eSide.Right);
-				Thing(go, "Ground", Vector3.zero);
+				AI_Block b = TrackBlock(go, AC.eBlockType.I, true);
 				tuto.tscrptBlocks[i] = b;
 			}
 			AC.eTutorialStep[] steps = { AC.eTutorialStep.SwitchSplineLeft, AC.eTutorialStep.SwitchSplineRight, AC.eTutorialStep.Slide,

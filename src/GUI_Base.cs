@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 /*
@@ -67,12 +68,13 @@ public class GUI_Base : MonoBehaviour
 		if (_bHide)
 		{
 			// Hidden once its Start has run, as the screens set themselves up there
-			Invoke("HideOnceStarted", 0f);
+			StartCoroutine("HideOnceStarted");
 		}
 	}
 
-	private void HideOnceStarted()
+	private IEnumerator HideOnceStarted()
 	{
+		yield return null;
 		NGUITools.SetActive(gameObject, false);
 	}
 
@@ -145,7 +147,7 @@ public class GUI_Base : MonoBehaviour
 	private void Show(GUI_Base _scrptPreviousGUI)
 	{
 		scrptPreviousGUI = _scrptPreviousGUI;
-		CancelInvoke("HideOnceStarted");
+		StopCoroutine("HideOnceStarted");
 		NGUITools.SetActive(gameObject, true);
 		EnableButtons();
 		GuiShown();

@@ -28,7 +28,7 @@ public class LANROREX_DataManager : MonoBehaviour {
 	//Liste des differents boosts créés
 	private List<AI_CreatedBoost> lCreatedBoost;
 	//Liste des achievements à afficher
-	private Dictionary<string, AdditionnalCollection.Achievement> dAchievements;
+	private Dictionary<string, AdditionnalCollection.Achievement> dAchievements = new Dictionary<string, AdditionnalCollection.Achievement>();
 
 	//Variable pour les transactions server
 	private GameObject goCallbackEndgame;
