@@ -42,9 +42,7 @@ public class GUI_Login : GUI_Base
 	public override void ShowGUITween (GUI_Base _scrptPreviousGUI, int _iOffSet)
 	{
 		base.ShowGUITween (_scrptPreviousGUI, _iOffSet);
-		if (scrptPreviousGUI == null || scrptPreviousGUI == this) {
-			NGUITools.SetActive (goBtnBack, false);
-		}
+		NGUITools.SetActive (goBtnBack, scrptPreviousGUI != null && scrptPreviousGUI != this);
 		Wait (false);
 		InitMenu ();
 	}
@@ -52,9 +50,7 @@ public class GUI_Login : GUI_Base
 	public override void ShowGUITween (GUI_Base _scrptPreviousGUI)
 	{
 		base.ShowGUITween (_scrptPreviousGUI);
-		if (scrptPreviousGUI == null || scrptPreviousGUI == this) {
-			NGUITools.SetActive (goBtnBack, false);
-		}
+		NGUITools.SetActive (goBtnBack, scrptPreviousGUI != null && scrptPreviousGUI != this);
 		Wait (false);
 		InitMenu ();
 	}

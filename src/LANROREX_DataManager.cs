@@ -43,9 +43,9 @@ public class LANROREX_DataManager : MonoBehaviour {
 	public string sCurGameId;
 
 	//Récupération des tarif de chaque boost
-	private string[] tsIAPPrices;
+	private string[] tsIAPPrices = new string[0];
 	//Récupération des nombres de pièces / pack offert
-	private string[] tsIAPBillzAmounts;
+	private string[] tsIAPBillzAmounts = new string[0];
 
 	#region Init
 

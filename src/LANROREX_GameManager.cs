@@ -353,6 +353,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 		Time.timeScale = 1;
 		scrptInGameMenu.ReInitHudValues();
 		scrptInGameMenu.GameStarted();
+		scrptInGameMenu.ShowButtonPause();
 		scrptBlockPlacer = scrptVariableStore.scrptBlockPlacer;
 		scrptBlockPlacer.ReInitBlockPlacer();
 	    scrptPlayer.ReInitPlayer("Spawner");

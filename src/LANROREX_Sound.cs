@@ -117,6 +117,7 @@ public class LANROREX_Sound : MonoBehaviour
     {
         foreach (Sound sScript in alPausableSound)
         {
+            sScript.fPitch = _fTimeScale;
             sScript.asSource.pitch = _fTimeScale;
         }
     }
