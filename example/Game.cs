@@ -41,7 +41,7 @@ namespace Example
 		public static string DefaultPrefsFile()
 		{
 			string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-			string dir = string.IsNullOrEmpty(home) ? "prefs" : Path.Combine(home, ".lanrorex-runner");
+			string dir = string.IsNullOrEmpty(home) ? "prefs" : Path.Combine(home, ".endless-runner");
 			return Path.Combine(dir, "prefs.txt");
 		}
 	}

@@ -488,6 +488,7 @@ public class LANROREX_InGameMenu : LANROREX_BaseMenu
 
             case AdditionnalCollection.eConfirmationType.ComunicationErrorWithRetry:
                 scrptGUIConfirmation.ConfirmationWait( true );
+                scrptGUIConfirmation.HideGUITweenToRight();
                 LANROREX_StaticFunctions.GetDataManager().EndGameDatasFromLastValues( gameObject, "OnEndDataFromServerReceived" );
                 break;
 

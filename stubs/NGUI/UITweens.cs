@@ -11,10 +11,6 @@ public class IgnoreTimeScale : MonoBehaviour
 	float mActual;
 	bool mTimeStarted;
 
-	public float realTime { get { return mRt; } }
-
-	public float realTimeDelta { get { return mTimeDelta; } }
-
 	protected virtual void OnEnable()
 	{
 		mTimeStarted = true;
@@ -76,8 +72,6 @@ public class UITweener : IgnoreTimeScale
 			return mAmountPerDelta;
 		}
 	}
-
-	public float tweenFactor { get { return mFactor; } }
 
 	void Update()
 	{

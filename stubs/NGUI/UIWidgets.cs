@@ -27,12 +27,6 @@ public class UISprite : UIWidget
 	[SerializeField] string mSpriteName = "";
 	UIAtlas.Sprite mSprite;
 
-	public UIAtlas atlas
-	{
-		get { return mAtlas; }
-		set { mAtlas = value; mSprite = null; }
-	}
-
 	public string spriteName
 	{
 		get { return mSpriteName; }
@@ -98,7 +92,6 @@ public class UIAtlas : MonoBehaviour
 	public class Sprite
 	{
 		public string name = "";
-		public Rect outer;
 		public Rect inner;
 	}
 

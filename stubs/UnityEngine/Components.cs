@@ -70,13 +70,9 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView = 60;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000;
 		public bool orthographic;
 		public float orthographicSize = 5;
-		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float[] layerCullDistances = new float[32];
 
@@ -91,8 +87,6 @@ namespace UnityEngine
 
 		// The first enabled camera tagged MainCamera on an active object.
 		public static Camera main { get { return Host.cameras.Find(c => !c.destroyed && c.enabled && c.CompareTag("MainCamera") && c.gameObject.activeInHierarchy); } }
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras { get { return Host.cameras.FindAll(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy).ToArray(); } }
 
 		// Half sizes of the view at distance z (perspective) or of the box (orthographic).
 		Vector2 Half(float z)
@@ -107,22 +101,11 @@ namespace UnityEngine
 			Vector2 h = Half(d.z);
 			return new Vector3(h.x != 0 ? (d.x / h.x + 1) * 0.5f : 0.5f, h.y != 0 ? (d.y / h.y + 1) * 0.5f : 0.5f, d.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Vector2 h = Half(position.z);
-			Vector3 d = new Vector3((position.x * 2 - 1) * h.x, (position.y * 2 - 1) * h.y, position.z);
-			return transform.position + transform.TransformDirection(d);
-		}
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 v = WorldToViewportPoint(position);
 			Rect r = pixelRect;
 			return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Rect r = pixelRect;
-			return ViewportToWorldPoint(new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z));
 		}
 	}
 
@@ -133,15 +116,11 @@ namespace UnityEngine
 
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
 		internal override bool IsOn { get { return mEnabled; } }
-		public bool isVisible { get { return mEnabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial
 		{
 			get { return mMaterials.Length > 0 ? mMaterials[0] : null; }
 			set { mMaterials = new Material[] { value }; }
 		}
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Material[] sharedMaterials { get { return (Material[])mMaterials.Clone(); } set { mMaterials = (Material[])value.Clone(); } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
 	}
 
 	public sealed class MeshRenderer : Renderer { }
@@ -160,10 +139,8 @@ namespace UnityEngine
 	public sealed class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 
 		public Material() { }
-		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
 	}
 
 	public class Texture : Object
@@ -181,12 +158,10 @@ namespace UnityEngine
 
 	#region animation
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 5 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	public sealed class AnimationClip : Object
 	{
-		public AnimationClip() { }
 		// Host side: a blank clip with a name, a length in seconds and a wrap mode.
 		public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Default)
 		{
@@ -209,7 +184,6 @@ namespace UnityEngine
 		public float weight { get; set; }
 		public float speed { get; set; } = 1;
 		public float time { get; set; }
-		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip != null ? clip.length : 0; } }
 		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
@@ -217,12 +191,11 @@ namespace UnityEngine
 
 	// Legacy Animation: states advance with game time; a Once state stops at its end; faded-out states stop; queued
 	// clips (CompleteOthers) start when nothing else plays; Play/CrossFade drop what was queued.
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		[SerializeField] AnimationClip mClip;
 		[SerializeField] List<AnimationClip> mClips = new List<AnimationClip>();
 		[SerializeField] List<string> mNames = new List<string>();
-		[SerializeField] WrapMode mWrap;
 		public bool playAutomatically = true;
 		Dictionary<string, AnimationState> states;
 		readonly List<(string name, float fade)> queue = new List<(string, float)>();
@@ -236,18 +209,6 @@ namespace UnityEngine
 				if (states != null && value != null && !states.ContainsKey(value.name))
 				{
 					AddState(value, value.name);
-				}
-			}
-		}
-		public WrapMode wrapMode
-		{
-			get { return mWrap; }
-			set
-			{
-				mWrap = value;
-				foreach (AnimationState s in States.Values)
-				{
-					s.wrapMode = value;
 				}
 			}
 		}
@@ -274,7 +235,7 @@ namespace UnityEngine
 
 		void AddState(AnimationClip c, string n)
 		{
-			states[n] = new AnimationState { name = n, clip = c, wrapMode = c != null && c.wrapMode != WrapMode.Default ? c.wrapMode : mWrap };
+			states[n] = new AnimationState { name = n, clip = c, wrapMode = c != null ? c.wrapMode : WrapMode.Default };
 		}
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -288,13 +249,9 @@ namespace UnityEngine
 		}
 
 		public AnimationState this[string name] { get { return name != null && States.TryGetValue(name, out AnimationState s) ? s : null; } }
-		public int GetClipCount() { return States.Count; }
 		public bool isPlaying { get { foreach (AnimationState s in States.Values) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-		public IEnumerator GetEnumerator() { return new List<AnimationState>(States.Values).GetEnumerator(); }
 
-		public bool Play() { return mClip != null && Play(mClip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, PlayMode mode)
 		{
@@ -338,22 +295,18 @@ namespace UnityEngine
 			Fade(s, 1, fadeLength);
 		}
 
-		public AnimationState PlayQueued(string animation) { return Queue(animation, -1, QueueMode.CompleteOthers); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return Queue(animation, -1, queue); }
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Queue(animation, -1, queue); }
-		public AnimationState CrossFadeQueued(string animation) { return Queue(animation, 0.3f, QueueMode.CompleteOthers); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Queue(animation, fadeLength, QueueMode.CompleteOthers); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return Queue(animation, fadeLength, queue); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Queue(animation, fadeLength, queue); }
+		public AnimationState PlayQueued(string animation) { return Queue(animation, -1); }
+		public AnimationState CrossFadeQueued(string animation) { return Queue(animation, 0.3f); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Queue(animation, fadeLength); }
 
-		AnimationState Queue(string animation, float fade, QueueMode mode)
+		AnimationState Queue(string animation, float fade)
 		{
 			AnimationState s = this[animation];
 			if (s == null)
 			{
 				return null;
 			}
-			if (mode == QueueMode.PlayNow || !isPlaying)
+			if (!isPlaying)
 			{
 				StartQueued(animation, fade);
 			}
@@ -389,22 +342,6 @@ namespace UnityEngine
 				StopState(s);
 			}
 		}
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				StopState(s);
-			}
-		}
-		public void Rewind(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				s.time = 0;
-			}
-		}
 
 		static void StopState(AnimationState s)
 		{
@@ -434,7 +371,7 @@ namespace UnityEngine
 
 		WrapMode Wrap(AnimationState s)
 		{
-			WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : mWrap;
+			WrapMode w = s.wrapMode;
 			return w == WrapMode.Default ? WrapMode.Once : w;
 		}
 
@@ -492,7 +429,6 @@ namespace UnityEngine
 	#region audio
 	public sealed class AudioClip : Object
 	{
-		public AudioClip() { }
 		// Host side: a blank clip with a name and a length in seconds.
 		public AudioClip(string name, float length)
 		{
@@ -508,14 +444,10 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float pitch = 1;
 		public float dopplerLevel = 1;
-		public float minDistance = 1;
 		public float maxDistance = 500;
-		public float panLevel = 1;
-		public bool ignoreListenerVolume;
 		[SerializeField] float mVolume = 1;
 		bool playing, paused;
 		float mTime;
@@ -544,8 +476,6 @@ namespace UnityEngine
 			mTime = 0;
 		}
 		public void Pause() { paused = playing; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
 		internal override void Tick()
 		{
@@ -581,13 +511,10 @@ namespace UnityEngine
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1;
-		public static bool pause { get; set; }
 	}
 
 	public sealed class AudioLowPassFilter : Behaviour
 	{
-		public float cutoffFrequency = 5000;
-		public float lowpassResonaceQ = 1;
 	}
 	#endregion
 
@@ -597,18 +524,9 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public bool loop = true;
 		public float duration = 5;
-		public bool enableEmission = true;
-		public float emissionRate = 10;
 		bool playing, paused;
 		float mTime;
 
-		public bool isPlaying { get { return playing && !paused; } }
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing; } }
-		public float time { get { return mTime; } set { mTime = value; } }
-		public int particleCount { get { return 0; } }
-
-		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
 			if (!playing)
@@ -619,21 +537,6 @@ namespace UnityEngine
 			paused = false;
 			Children(withChildren, p => p.Play(false));
 		}
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren)
-		{
-			playing = paused = false;
-			Children(withChildren, p => p.Stop(false));
-		}
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren)
-		{
-			paused = playing;
-			Children(withChildren, p => p.Pause(false));
-		}
-		public void Clear() { }
-		public void Clear(bool withChildren) { }
-		public void Emit(int count) { }
 
 		void Children(bool withChildren, Action<ParticleSystem> a)
 		{
@@ -675,16 +578,12 @@ namespace UnityEngine
 	public sealed class GUIText : GUIElement
 	{
 		public string text = "";
-		public Color color = Color.white;
-		public int fontSize;
-		public Vector2 pixelOffset;
 	}
 
 	public sealed class GUITexture : GUIElement
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
-		public Texture texture;
 	}
 	#endregion
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool activeFlag = true, dontDestroy, prefab, visible;
 		internal int visFrame = -1;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -66,8 +65,6 @@ namespace UnityEngine
 				}
 			});
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		#region components
 		internal Component Attach(Component c)
@@ -139,26 +136,13 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		#endregion
 
 		#region messages
 		public void SendMessage(string methodName) { Msg.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessage(string methodName, object value) { Msg.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Msg.Send(this, methodName, null, false, options, false); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Msg.Send(this, methodName, value, true, options, false); }
 
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject g in Subtree(this))
-			{
-				if (g.activeInHierarchy)
-				{
-					Msg.Send(g, methodName, parameter, parameter != null, SendMessageOptions.DontRequireReceiver, false);
-				}
-			}
-		}
 		#endregion
 
 		#region finding
@@ -172,15 +156,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Host.objects.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray();
-		}
-		public static GameObject Find(string name)
-		{
-			return Host.objects.Find(g => g.name == name && g.activeInHierarchy);
 		}
 		#endregion
 
@@ -254,15 +229,12 @@ namespace UnityEngine
 			get { return go != null ? go.name : base.name; }
 			set { if (go != null) go.name = value; else base.name = value; }
 		}
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string tag) { return go.tag == tag; }
 
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
 
 		public Collider collider { get { return go.collider; } }
 		public Animation animation { get { return go.animation; } }
@@ -270,16 +242,8 @@ namespace UnityEngine
 		public Renderer renderer { get { return go.renderer; } }
 		public GUIText guiText { get { return go.guiText; } }
 		public GUITexture guiTexture { get { return go.guiTexture; } }
-		public AudioSource audio { get { return go.audio; } }
-		public ParticleSystem particleSystem { get { return go.particleSystem; } }
 
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			go.BroadcastMessage(methodName, parameter, options);
-		}
 
 		// Engine hooks: the switch that gates OnEnable, and what built-in components do on the lifecycle steps.
 		internal virtual bool IsOn { get { return true; } }
@@ -335,7 +299,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -347,12 +310,10 @@ namespace UnityEngine
 			get { return mParent == null ? lr : mParent.rotation * lr; }
 			set { lr = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return mParent == null ? ls : Vector3.Scale(mParent.lossyScale, ls); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -404,7 +365,6 @@ namespace UnityEngine
 			});
 		}
 
-		public Transform root { get { return mParent == null ? this : mParent.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public bool IsChildOf(Transform p)
@@ -417,13 +377,6 @@ namespace UnityEngine
 				}
 			}
 			return false;
-		}
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray())
-			{
-				c.parent = null;
-			}
 		}
 
 		// Path of child names separated by '/'.
@@ -440,26 +393,20 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string name) { return Find(name); }
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		#endregion
 
 		#region moves
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
 		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
 
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo) { Turn(Quaternion.Euler(eulerAngles), relativeTo); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) { Turn(Quaternion.AngleAxis(angle, axis), relativeTo); }
 
 		void Turn(Quaternion q, Space relativeTo)
 		{
@@ -473,8 +420,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{

@@ -38,12 +38,6 @@ namespace UnityEngine
 		{
 			Host.invokes.Add(new Host.Invoking { owner = this, name = methodName, due = Time.now + time, repeat = repeatRate });
 		}
-		public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == this && i.name == methodName); }
-		public bool IsInvoking() { return Host.invokes.Exists(i => i.owner == this); }
-		public bool IsInvoking(string methodName) { return Host.invokes.Exists(i => i.owner == this && i.name == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 
 		internal override void EngineAwake() { Msg.Call(this, "Awake"); }
 		internal override void EngineEnable() { Msg.Call(this, "OnEnable"); }
@@ -236,8 +230,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal IEnumerator routine;
@@ -252,8 +244,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -48,7 +48,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { Host.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

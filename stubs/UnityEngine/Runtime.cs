@@ -48,15 +48,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return Host.Platform; } }
-		public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
-		public static bool isWebPlayer { get { return platform == RuntimePlatform.OSXWebPlayer || platform == RuntimePlatform.WindowsWebPlayer; } }
-		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string loadedLevelName { get { return Host.LoadedLevel; } }
-		public static int loadedLevel { get { return Host.sceneNames.IndexOf(Host.LoadedLevel); } }
-		public static int levelCount { get { return Host.sceneNames.Count; } }
-		public static bool isLoadingLevel { get { return Host.pendingLevel != null; } }
 
 		// The load happens at the end of the frame.
 		public static void LoadLevel(string name) { Host.pendingLevel = name; }
@@ -100,7 +92,6 @@ namespace UnityEngine
 			}
 			return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 
@@ -110,12 +101,10 @@ namespace UnityEngine
 		static readonly bool[] ignore = new bool[32 * 32];
 		static Dictionary<long, (Collider, Collider)> touching = new Dictionary<long, (Collider, Collider)>();
 
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
 		{
 			Physics.ignore[layer1 * 32 + layer2] = Physics.ignore[layer2 * 32 + layer1] = ignore;
 		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignore[layer1 * 32 + layer2]; }
 
 		static bool Live(Collider c) { return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy; }
 

@@ -12,11 +12,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 	}
 
 	// In memory; persisted to the file given to SetFile, one entry a line: type TAB key TAB value (escaped).
@@ -59,17 +56,13 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
-		public static float GetFloat(string key, float defaultValue) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 
 		public static void SetInt(string key, int value) { values[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { values[key] = value; Save(); }
 		public static void SetString(string key, string value) { values[key] = value ?? ""; Save(); }
 		public static void DeleteKey(string key) { values.Remove(key); Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
 
 		public static void Save()
 		{
@@ -124,7 +117,6 @@ namespace UnityEngine
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static int touchCount { get { return sTouches.Length; } }
 		public static Touch[] touches { get { return (Touch[])sTouches.Clone(); } }
-		public static Touch GetTouch(int index) { return sTouches[index]; }
 
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void SetTouches(Touch[] touches) { sTouches = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }

@@ -26,9 +26,6 @@ namespace UnityEngine
 		string sError;
 		byte[] aBytes = new byte[0];
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			lock (live)
@@ -102,8 +99,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return done; } }
 		public string error { get { return sError; } }
-		public byte[] bytes { get { return aBytes; } }
-		public float progress { get { return done ? 1 : 0; } }
 
 		public string text
 		{
