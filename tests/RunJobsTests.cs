@@ -60,6 +60,32 @@ public class RunJobsTests : IDisposable
 		WaitFor(() => Shown<GUI_BoostSelection>() != null && Game.Render().Contains("Magnet/100"), 30f, "boost selection");
 	}
 
+	// A new player registered on the server signs in from the boost selection and buys (or gives back) boosts there.
+	void SignInAndBuy(params string[] _tsBoosts)
+	{
+		string sName = "rj" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		LANROREX_StaticFunctions.GetNetworkManager().Register(sName + "@mail.example", sName, "secret1", "secret1", "1990", "5", "17", "", "girl", Store.gameObject, "None");
+		Host.Run(2f);
+		Game.Click("Connect");
+		WaitFor(() => Shown<GUI_Login>() != null, 3f, "log-in screen");
+		Game.Type("Mail", sName + "@mail.example");
+		Game.Type("Pass", "secret1");
+		Game.Click("Sign in");
+		WaitFor(() => LANROREX_StaticFunctions.GetNetworkManager().GetIsLogged() && Game.Render().Contains("Magnet/100"), 10f, "signed in");
+		Buy(_tsBoosts);
+	}
+
+	static void Buy(params string[] _tsBoosts)
+	{
+		LANROREX_DataManager data = LANROREX_StaticFunctions.GetDataManager();
+		foreach (string s in _tsBoosts)
+		{
+			int iCount = data.GetAllBoughtBoost().Count;
+			Game.Click(s);
+			WaitFor(() => data.GetAllBoughtBoost().Count != iCount, 5f, s);
+		}
+	}
+
 	AI_Player Play()
 	{
 		Assert.True(Game.Click("Play"));
@@ -217,21 +243,7 @@ public class RunJobsTests : IDisposable
 	{
 		ToBoostSelection(RuntimePlatform.WindowsPlayer, 0);
 		LANROREX_DataManager data = LANROREX_StaticFunctions.GetDataManager();
-		string sName = "rj" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		LANROREX_StaticFunctions.GetNetworkManager().Register(sName + "@mail.example", sName, "secret1", "secret1", "1990", "5", "17", "", "girl", Store.gameObject, "None");
-		Host.Run(1f);
-		Game.Click("Connect");
-		WaitFor(() => Shown<GUI_Login>() != null, 3f, "log-in screen");
-		Game.Type("Mail", sName + "@mail.example");
-		Game.Type("Pass", "secret1");
-		Game.Click("Sign in");
-		WaitFor(() => LANROREX_StaticFunctions.GetNetworkManager().GetIsLogged() && Game.Render().Contains("Magnet/100"), 10f, "signed in");
-		foreach (string s in new[] { "Magnet", "Magnet", "BillzX2" })
-		{
-			int iCount = data.GetAllBoughtBoost().Count;
-			Game.Click(s);
-			WaitFor(() => data.GetAllBoughtBoost().Count != iCount, 5f, s);
-		}
+		SignInAndBuy("Magnet", "Magnet", "BillzX2");
 		Assert.Equal(300, data.GetNbBillz());
 
 		// Pause: resume, options and back, restart with its confirmation (a new play on the server).
@@ -304,5 +316,47 @@ public class RunJobsTests : IDisposable
 			Host.Run(0.6f);
 		}
 		WaitFor(() => Host.LoadedLevel == "MainMenu" && Shown<GUI_Home>() != null, 20f, "main menu");
+	}
+
+	// A bonus from the pool, as an element placer takes one, put in the runner's path.
+	static void PutAhead(AI_Player _p, string _sBonus)
+	{
+		AI_Bonus b = Store.scrptPoolManager.GetObject(_sBonus).GetComponent<AI_Bonus>();
+		b.ActivateObject(true);
+		b.scrptElementPlacer = Object.FindObjectsOfType<TWEAK_ElementPlacer>().First();
+		b.transform.position = _p.transform.position + _p.transform.forward * 1.5f;
+	}
+
+	[Fact]
+	public void BillzX2AndNonosX2DoubleWhatIsTakenAndTheMagnetPullsBonusesIn()
+	{
+		ToBoostSelection(RuntimePlatform.WindowsPlayer, 0);
+		SignInAndBuy("BillzX2", "NonosX2");
+		AI_Player p = Play();
+		GUI_HUD hud = Shown<GUI_HUD>();
+		foreach (string s in new[] { "Bonus_Coin", "Bonus_Nonos" })
+		{
+			string sCoins = hud.lblCoins.text;
+			PutAhead(p, s);
+			Host.Run(0.2f);
+			Assert.Equal(s == "Bonus_Coin" ? "X" + (int.Parse(sCoins.Substring(1)) + 2) : sCoins, hud.lblCoins.text);
+		}
+		GUI_End end = null;
+		WaitFor(() => (end = Shown<GUI_End>()) != null && !string.IsNullOrEmpty(end.lblRankScore.text), 30f, "end screen with the ranks");
+		int iNonos = LANROREX_StaticFunctions.GetDataManager().GetNbNonos();
+		Assert.True(iNonos >= 2 && iNonos % 2 == 0, iNonos + " nonos");
+
+		// Another run with the magnet: a bonus within its reach is pulled onto the runner and taken.
+		Game.Click("Restart");
+		WaitFor(() => Shown<GUI_BoostSelection>() != null, 3f, "boost selection");
+		Buy("Magnet");
+		p = Play();
+		TWEAK_BoostIcone icon = Shown<GUI_HUD>().GetComponentsInChildren<TWEAK_BoostIcone>().Single(b => b.scrptBoost.boostType == AC.eBoostType.Aimant);
+		string sBefore = hud.lblCoins.text;
+		Assert.True(Game.Click(icon.spriteIcone.spriteName));
+		TWEAK_TranslateToObject pull = null;
+		WaitFor(() => { Steer(p); return (pull = Object.FindObjectsOfType<TWEAK_TranslateToObject>().FirstOrDefault()) != null; }, 10f, "a bonus pulled");
+		AI_Bonus pulled = pull.GetComponent<AI_Bonus>();
+		WaitFor(() => { Steer(p); return !pulled.gameObject.activeInHierarchy && hud.lblCoins.text != sBefore; }, 3f, "the pulled bonus taken");
 	}
 }
