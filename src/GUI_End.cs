@@ -86,6 +86,8 @@ public class GUI_End : GUI_Base {
 
 			Wait(false);
 
+			lblNonosAmount.text = LANROREX_StaticFunctions.GetDataManager().GetNbNonos() + string.Empty;
+
 			ParseAchievements(_data["achievements"]);
 
 			tweenBtnCoins.Reset();
@@ -176,6 +178,8 @@ public class GUI_End : GUI_Base {
 		Wait(false);
 
 		bAchievmentToDisplay = false;
+
+		lblNonosAmount.text = LANROREX_StaticFunctions.GetDataManager().GetNbNonos() + string.Empty;
 
 		StartScoreIncrement();
 		

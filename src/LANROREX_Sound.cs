@@ -22,6 +22,8 @@ public class LANROREX_Sound : MonoBehaviour
     public float fGlobaleSoundVolume;
     [HideInInspector]
     public float fGlobaleMusicVolume;
+    [HideInInspector]
+    public float fPausableSoundPitch = 1f;
 
     List<Sound> alPausableSound;
     List<Sound> alMutableMusic;
@@ -115,6 +117,7 @@ public class LANROREX_Sound : MonoBehaviour
 
     public void TimeScaleChange(float _fTimeScale)
     {
+        fPausableSoundPitch = _fTimeScale;
         foreach (Sound sScript in alPausableSound)
         {
             sScript.fPitch = _fTimeScale;

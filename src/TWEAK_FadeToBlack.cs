@@ -83,8 +83,6 @@ public class TWEAK_FadeToBlack : IgnoreTimeScale
                 fCur = (1 - fDuration / fCurDurationInit) * (fTo - fFrom) + fFrom;
                 textureColor.a = fCur;
                 guiTexture.color = textureColor;
-
-                fDuration -= Time.deltaTime;
             }
             else if (iPhase != 0)
             {

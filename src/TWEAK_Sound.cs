@@ -79,12 +79,12 @@ public class TWEAK_Sound : MonoBehaviour
 
 	/// <summary>
 	/// Plays at _fVolume times the global sound volume, from the start; the sound is paused with
-	/// the game and slowed with the time scale.
+	/// the game and slowed with the time scale, also when started during slow motion.
 	/// </summary>
 	public void PlaySound(string _sSoundName, float _fVolume)
 	{
 		Sound sSound = GetSound(_sSoundName, false);
-		Play(sSound, _fVolume, GetLanrorexSound().fGlobaleSoundVolume);
+		Play(sSound, _fVolume, GetLanrorexSound().fGlobaleSoundVolume, GetLanrorexSound().fPausableSoundPitch);
 		GetLanrorexSound().AddSoundToPausable(sSound);
 	}
 
@@ -95,7 +95,7 @@ public class TWEAK_Sound : MonoBehaviour
 	{
 		Sound sSound = GetSound(_sSoundName, false);
 		GetLanrorexSound().RemoveSoundFromPausable(sSound);
-		Play(sSound, 1f, GetLanrorexSound().fGlobaleSoundVolume);
+		Play(sSound, 1f, GetLanrorexSound().fGlobaleSoundVolume, 1f);
 	}
 
 	/// <summary>
@@ -110,13 +110,13 @@ public class TWEAK_Sound : MonoBehaviour
 			lsMusics.Add(_sMusicName);
 			GetLanrorexSound().AddMutableMusic(sSound);
 		}
-		Play(sSound, _fVolume, GetLanrorexSound().fGlobaleMusicVolume);
+		Play(sSound, _fVolume, GetLanrorexSound().fGlobaleMusicVolume, 1f);
 	}
 
-	private void Play(Sound _sSound, float _fVolume, float _fGlobalVolume)
+	private void Play(Sound _sSound, float _fVolume, float _fGlobalVolume, float _fPitch)
 	{
 		_sSound.fVolume = _fVolume;
-		_sSound.fPitch = 1f;
+		_sSound.fPitch = _fPitch;
 		_sSound.asSource.volume = _fVolume * _fGlobalVolume;
 		_sSound.asSource.pitch = _sSound.fPitch;
 		_sSound.asSource.Play();

@@ -222,15 +222,21 @@ public class PlatformJobsTests
 			Assert.True(filter.enabled);
 			Click("Play");
 			LANROREX_GameManager gm = store.scrptGameManager;
+			// The fade lasts the time it is given: 0.5 s to black, 1 s black, 1 s back.
 			TWEAK_FadeToBlack fade = null;
-			float fMaxAlpha = 0f;
+			float fMaxAlpha = 0f, fStart = 0f, fBlack = 0f;
 			Assert.True(Host.RunUntil(() =>
 			{
-				fade = fade ?? UnityEngine.Object.FindObjectOfType<TWEAK_FadeToBlack>();
+				if (ReferenceEquals(fade, null) && (fade = UnityEngine.Object.FindObjectOfType<TWEAK_FadeToBlack>()) != null)
+				{
+					fStart = Time.realtimeSinceStartup;
+				}
 				fMaxAlpha = fade != null ? Mathf.Max(fMaxAlpha, fade.guiTexture.color.a) : fMaxAlpha;
+				fBlack = fBlack == 0f && fMaxAlpha > 0.99f ? Time.realtimeSinceStartup : fBlack;
 				return gm.state == AdditionnalCollection.eGameState.Play && fade == null;
 			}, 10f));
-			Assert.True(fMaxAlpha > 0.9f);
+			Assert.InRange(fBlack - fStart, 0.45f, 0.75f);
+			Assert.InRange(Time.realtimeSinceStartup - fStart, 2.45f, 3f);
 			Assert.False(filter.enabled);
 
 			// Quality 4: four people on each straight block, the high-quality tree kept.
@@ -247,11 +253,13 @@ public class PlatformJobsTests
 			Assert.Contains(coins.Select((c, i) => c.rotation != rot[i]), b => b);
 			Assert.Contains(people.Select((p, i) => p.transform.position != pos[i]), b => b);
 
-			// Game sounds stop with the pause and come back slowed while slow motion lasts.
+			// Game sounds stop with the pause and come back slowed while slow motion lasts, those started during it too.
 			store.scrptGlobalSound.PlaySound("ambiance_city");
 			AudioSource src = store.scrptGlobalSound.GetComponents<AudioSource>().First(a => a.clip.name == "ambiance_city");
 			store.scrptSound.TimeScaleChange(0.6f);
 			Assert.Equal(0.6f, src.pitch);
+			store.scrptGlobalSound.PlaySound("coin_1");
+			Assert.Equal(0.6f, store.scrptGlobalSound.GetComponents<AudioSource>().First(a => a.clip.name == "coin_1").pitch);
 			Click("Pause");
 			WaitFor<GUI_Pause>(3f);
 			Assert.False(src.isPlaying);
@@ -260,6 +268,21 @@ public class PlatformJobsTests
 			Assert.True(Host.RunUntil(() => gm.state == AdditionnalCollection.eGameState.Play, 3f));
 			Assert.True(src.isPlaying);
 			Assert.Equal(0.6f, src.pitch);
+
+			// A bar swings when the runner nears it, again once the pool has moved it away and placed it anew.
+			AI_Player p = store.scrptPlayer;
+			AI_Malus bar = (AI_Malus)store.scrptPoolManager.GetObject("Malus_Slide");
+			Animation ani = bar.GetComponent<TWEAK_AnimTrigger>().aniAnimation;
+			for (int i = 0; i < 2; i++)
+			{
+				bar.ActivateObject(true);
+				bar.eMalusSide = p.GetPlayerSplineSide();
+				bar.transform.position = p.transform.position + p.transform.forward * 15f;
+				Assert.True(Host.RunUntil(() => ani.IsPlaying("swing"), 2f), "swing " + i);
+				bar.ActivateObject(false);
+				Host.Run(0.1f);
+				while (store.scrptPoolManager.GetObject("Malus_Slide") != bar) { }
+			}
 		}, 4);
 	}
 }

@@ -203,6 +203,7 @@ public class RunJobsTests : IDisposable
 		Assert.Equal(AC.ePlayerState.Slide, p.GetPlayerState());
 		Game.Execute("key up"); // buffered until the runner gets up
 		WaitFor(() => p.GetPlayerState() == AC.ePlayerState.Jump && p.transform.position.y > 2f, 2f, "buffered jump");
+		PutAhead(p, "Bonus_Nonos");
 
 		HashSet<AI_Block> blocks = new HashSet<AI_Block>();
 		Host.RunUntil(() =>
@@ -217,7 +218,7 @@ public class RunJobsTests : IDisposable
 		Assert.True(blocks.Count >= 4);
 		Assert.Equal(Store.scrptGameManager.GetTotalDistance() + " m", hud.lblDistance.text);
 
-		// Left alone the runner meets an obstacle; the End screen counts the score up.
+		// Left alone the runner meets an obstacle; the End screen counts the score up and shows the nonos with the one taken.
 		Release();
 		WaitFor(() => Store.scrptGameManager.state != AC.eGameState.Play, 20f, "an obstacle ends the run");
 		string sScore = hud.lblScore.text, sCoins = hud.lblCoins.text.Substring(1), sDistance = hud.lblDistance.text;
@@ -236,6 +237,8 @@ public class RunJobsTests : IDisposable
 		LANROREX_DataManager data = LANROREX_StaticFunctions.GetDataManager();
 		Assert.Equal(sScore, data.GetMaxScore() + " pts");
 		Assert.Equal(sCoins, data.GetNbBillz().ToString());
+		Assert.True(data.GetNbNonos() > 0);
+		Assert.Equal(data.GetNbNonos().ToString(), end.lblNonosAmount.text);
 	}
 
 	[Fact]
@@ -345,6 +348,7 @@ public class RunJobsTests : IDisposable
 		WaitFor(() => (end = Shown<GUI_End>()) != null && !string.IsNullOrEmpty(end.lblRankScore.text), 30f, "end screen with the ranks");
 		int iNonos = LANROREX_StaticFunctions.GetDataManager().GetNbNonos();
 		Assert.True(iNonos >= 2 && iNonos % 2 == 0, iNonos + " nonos");
+		Assert.Equal(iNonos.ToString(), end.lblNonosAmount.text);
 
 		// Another run with the magnet: a bonus within its reach is pulled onto the runner and taken.
 		Game.Click("Restart");

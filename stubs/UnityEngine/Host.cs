@@ -504,7 +504,8 @@ namespace UnityEngine
 			}
 		}
 
-		// "Visible while active": OnBecameVisible / OnBecameInvisible when an object's active state has changed.
+		// OnBecameVisible / OnBecameInvisible when an object comes into or leaves every camera's view:
+		// active, its position in front of an enabled camera, inside its view and short of its far clip plane.
 		static void Visibility()
 		{
 			int f = Time.frameCount;
@@ -517,13 +518,19 @@ namespace UnityEngine
 					continue;
 				}
 				g.visFrame = f;
-				bool now = g.activeInHierarchy;
+				Vector3 p = g.transform.position;
+				bool now = g.activeInHierarchy && cameras.Exists(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && InView(c.WorldToViewportPoint(p), c.farClipPlane));
 				if (now != g.visible)
 				{
 					g.visible = now;
 					Msg.Send(g, now ? "OnBecameVisible" : "OnBecameInvisible", null, false, SendMessageOptions.DontRequireReceiver, true);
 				}
 			}
+		}
+
+		static bool InView(Vector3 v, float far)
+		{
+			return v.z > 0 && v.z < far && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
 		}
 
 		static void LoadPendingLevel()
