@@ -224,15 +224,14 @@ public class PlatformJobsTests
 			LANROREX_GameManager gm = store.scrptGameManager;
 			// The fade lasts the time it is given: 0.5 s to black, 1 s black, 1 s back.
 			TWEAK_FadeToBlack fade = null;
-			float fMaxAlpha = 0f, fStart = 0f, fBlack = 0f;
+			float fStart = 0f, fBlack = 0f;
 			Assert.True(Host.RunUntil(() =>
 			{
 				if (ReferenceEquals(fade, null) && (fade = UnityEngine.Object.FindObjectOfType<TWEAK_FadeToBlack>()) != null)
 				{
 					fStart = Time.realtimeSinceStartup;
 				}
-				fMaxAlpha = fade != null ? Mathf.Max(fMaxAlpha, fade.guiTexture.color.a) : fMaxAlpha;
-				fBlack = fBlack == 0f && fMaxAlpha > 0.99f ? Time.realtimeSinceStartup : fBlack;
+				fBlack = fBlack == 0f && fade != null && fade.guiTexture.color.a > 0.99f ? Time.realtimeSinceStartup : fBlack;
 				return gm.state == AdditionnalCollection.eGameState.Play && fade == null;
 			}, 10f));
 			Assert.InRange(fBlack - fStart, 0.45f, 0.75f);
