@@ -493,7 +493,7 @@ namespace Example
 			sc.radius = 0.3f;
 			sc.isTrigger = true;
 			AI_SplineFollower sf = follower.AddComponent<AI_SplineFollower>();
-			sf.fSplineWidth = 2f * W * W;
+			sf.fSplineWidth = 1.5f * W;
 			sf.fInitialSpeed = 12f;
 			sf.fSpeed = 12f;
 			sf.easing = Ease.Easing.Linear;

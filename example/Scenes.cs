@@ -135,11 +135,17 @@ namespace Example
 				cam.tag = "GUICamera";
 				cam.AddComponent<Camera>();
 				root.scrptAtlas = Ui.Child(go, "Atlas").AddComponent<UIAtlas>();
-				root.scrptAtlas.gameObject.AddComponent<TWEAK_AtlasSwitcher>().atlasType = AdditionnalCollection.eAtlasType.Atlas;
+				TWEAK_AtlasSwitcher sw = root.scrptAtlas.gameObject.AddComponent<TWEAK_AtlasSwitcher>();
+				sw.atlasType = AdditionnalCollection.eAtlasType.Atlas;
+				sw.scrptAtlas = root.scrptAtlas;
 				root.scrptFont = Ui.Child(go, "Font").AddComponent<UIFont>();
-				root.scrptFont.gameObject.AddComponent<TWEAK_AtlasSwitcher>().atlasType = AdditionnalCollection.eAtlasType.AtlasFont;
+				sw = root.scrptFont.gameObject.AddComponent<TWEAK_AtlasSwitcher>();
+				sw.atlasType = AdditionnalCollection.eAtlasType.AtlasFont;
+				sw.scrptFont = root.scrptFont;
 				root.scrptFont2 = Ui.Child(go, "Font2").AddComponent<UIFont>();
-				root.scrptFont2.gameObject.AddComponent<TWEAK_AtlasSwitcher>().atlasType = AdditionnalCollection.eAtlasType.AtlasFont2;
+				sw = root.scrptFont2.gameObject.AddComponent<TWEAK_AtlasSwitcher>();
+				sw.atlasType = AdditionnalCollection.eAtlasType.AtlasFont2;
+				sw.scrptFont = root.scrptFont2;
 				return Prefab(go);
 			});
 		}
@@ -176,11 +182,8 @@ namespace Example
 
 		static void Menu(LANROREX_BaseMenu menu)
 		{
-			// The menus keep goRoot (the prefab) when a root already lives (LANROREX_BaseMenu.CreateUICamera) and
-			// put their screens under it; Unity refuses to parent scene objects under a prefab, the engine
-			// stand-in does not, so the live root is given when there is one.
-			GameObject live = GameObject.FindGameObjectWithTag("GUIRoot");
-			menu.goRoot = live != null ? live : RootPrefab();
+			// The root prefab: LANROREX_BaseMenu.CreateUICamera makes it, or takes the root that lived on.
+			menu.goRoot = RootPrefab();
 			menu.scrptFadeToBlackPrefab = FadePrefab();
 		}
 

@@ -206,11 +206,11 @@ public class AI_Camera : MonoBehaviour
 				
 				if (fDstSplineOffSet > 0)
 				{
-					fDstAdditionnalRoll = fSplineOffSet * fRollAmplitude;
+					fDstAdditionnalRoll = fSplineOffSet * -fRollAmplitude;
 				}
 				else
 				{
-					fDstAdditionnalRoll = fSplineOffSet * -fRollAmplitude;
+					fDstAdditionnalRoll = fSplineOffSet * fRollAmplitude;
 				}
 				fDstSplineOffSet = 0;
 				

@@ -143,7 +143,7 @@ public class AI_SplineFollower : MonoBehaviour
             tmpSplineIterator.SetOffset(Ease.EaseByType(Ease.Easing.Linear, 0, fTotalLength, fPosition / fTotalLength));
 		
 			// On verifie si la distance entre le mobile et le début de la spline est inférieur à une largeur.
-            if (Vector3.SqrMagnitude(trsfCur.position - tmpSplineIterator.GetPosition()) < fSplineWidth)
+            if (Vector3.SqrMagnitude(trsfCur.position - tmpSplineIterator.GetPosition()) < fSplineWidth * fSplineWidth)
 			{
                 // Si c'est le cas, on speciife que la spline courante est dorénavant la nouvelle.
                 scrptCurSpline = tmpSplineComponent;
@@ -295,7 +295,7 @@ public class AI_SplineFollower : MonoBehaviour
             }
             
 			transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(vDiffNext, vUp), dt * 7.0f);
-			transform.position = splineIterator.GetPosition();
+			transform.position = vCurPos;
 
 			fPrevSplineLength = fTotalLength;
 		}

@@ -314,7 +314,10 @@ public class GUI_Cursor : GUI_Base {
 				sJoystickName = "Vertical";
 			}
 
-			InitCursorPlacement();
+			if(scrptCurrentGui != null)
+			{
+				InitCursorPlacement();
+			}
 		}
 
 		if(scrptCurrentGui != null)

@@ -67,6 +67,7 @@ public class GUI_End : GUI_Base {
 
 		scrptShare = LANROREX_StaticFunctions.GetShareManager();
 
+		scrptAchivementWindow.evtTweenFinished -= OnAchiementShown;
 		scrptAchivementWindow.evtTweenFinished += OnAchiementShown;
 	}
 

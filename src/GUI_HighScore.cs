@@ -120,6 +120,8 @@ public class GUI_HighScore : GUI_Base {
 			}
 
 			sCurType = highScoreType;
+			sCurRank = null;
+			sCurValue = null;
 
 			string sCurPsuedo = LANROREX_StaticFunctions.GetNetworkManager().GetUserPseudo();
 			

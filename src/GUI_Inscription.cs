@@ -95,7 +95,7 @@ public class GUI_Inscription : GUI_Base
 
         string sMail = inputMail.text;
 
-        Regex regex = new Regex (@"^([0-9a-zA-Z]([\+\-_\.][0-9a-zA-Z]+)*)+@(([0-9a-zA-Z][-\w]*[0-9a-zA-Z]*\.)+[a-zA-Z0-9]{2,3})$");
+        Regex regex = new Regex (@"^([0-9a-zA-Z]([\+\-_\.][0-9a-zA-Z]+)*)+@(([0-9a-zA-Z][-\w]*[0-9a-zA-Z]*\.)+[a-zA-Z0-9]{2,})$");
         Match match = regex.Match (sMail);
         if (!match.Success) {
             lblError.text = Language.Get ("REGISTER_ERROR_MAIL_INVALID");

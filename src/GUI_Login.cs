@@ -193,7 +193,7 @@ public class GUI_Login : GUI_Base
 	{
 		if (PlayerPrefs.GetString ("RememberMe") == "true") {
 			EncryptedPlayerPrefs.SetString (RijndaelManaged_Example.RijndaelExample.Encrypt ("1df84ez2" + SystemInfo.deviceUniqueIdentifier), RijndaelManaged_Example.RijndaelExample.Encrypt (inputMail.text));
-			EncryptedPlayerPrefs.SetString (RijndaelManaged_Example.RijndaelExample.Encrypt ("51ez45zrt" + SystemInfo.deviceUniqueIdentifier), RijndaelManaged_Example.RijndaelExample.Encrypt (inputPass.text));
+			EncryptedPlayerPrefs.SetString (RijndaelManaged_Example.RijndaelExample.Encrypt ("51ez45zrt" + SystemInfo.deviceUniqueIdentifier), string.Empty);
 		}
 	}
 

@@ -20,6 +20,10 @@ public class LANROREX_BaseMenu : IgnoreTimeScale
 			goRoot = Instantiate(goRoot) as GameObject;
 
 		}
+		else
+		{
+			goRoot = GameObject.FindGameObjectWithTag("GUIRoot");
+		}
 
 		DontDestroyOnLoad(goRoot);
 

@@ -661,5 +661,8 @@ public class LANROREX_InGameMenu : LANROREX_BaseMenu
         Destroy(scrptGUIHighScore.gameObject);
         Destroy(scrptGUIBoostSelection.gameObject);
         Destroy(scrptGUIIncription.gameObject);
+        Destroy(scrptGUILogin.gameObject);
+        Destroy(scrptGUITutorial.gameObject);
+        Destroy(scrptGUINonos.gameObject);
     }
 }

@@ -349,7 +349,7 @@ public class LANROREX_MainMenu : LANROREX_BaseMenu
 	private void OnBtnNonosHomeClicked(object _sender)
 	{
 		scrptGUIHome.HideGUITweenToLeft();
-		scrptGUINonos.ShowGUITween(scrptGUIHome2);
+		scrptGUINonos.ShowGUITween(scrptGUIHome);
 		scrptGUINonos.scrptMainPrevious = scrptGUIHome;
 		scrptGUICurrentGUI = scrptGUINonos;
 	}

@@ -60,6 +60,7 @@ public class LANROREX_MalusStore : MonoBehaviour
             iNbSized1 = Mathf.FloorToInt(fDifficulty[i].element[0] * iNbMalusPerDifficulty);
             iNbSized2 = Mathf.FloorToInt(fDifficulty[i].element[1] * iNbMalusPerDifficulty);
             iNbSized3 = Mathf.FloorToInt(fDifficulty[i].element[2] * iNbMalusPerDifficulty);
+            iNbSized1 += iNbMalusPerDifficulty - iNbSized1 - iNbSized2 - iNbSized3;
             for (int j = 0; j < iNbCombinationPerDifficulty; j++)
             {
                 tMalusList[iStoreArrayCpt] = new AdditionnalCollection.MalusStoreArray();

@@ -224,7 +224,8 @@ public class LANROREX_NetworkManager : MonoBehaviour
                                              "date_of_birth(1i)", _sDateYear,
                                              "date_of_birth(2i)", _sDateMonth,
                                              "date_of_birth(3i)", _sDateDay,
-                                             "civ", _sSex),
+                                             "civ", _sSex,
+                                             "sponsor", _sParrain),
                                    this, "RegisterResponseFromServer", 20f);
     }
 

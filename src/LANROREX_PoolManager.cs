@@ -131,6 +131,11 @@ public class LANROREX_PoolManager : MonoBehaviour {
     //overload pour int
     public AI_GameElement GetObject(int _iType)
     {
+        if (lAllListsAvailableObjects[_iType].Count == 0)
+        {
+            FillAvailableList(lAllListsAvailableObjects[_iType], Mathf.Clamp(tiNbObjectInPool[_iType]/4, 1, tiNbObjectInPool[_iType]), tObjects[_iType], _iType, true);
+        }
+
         AI_GameElement goTmp = lAllListsAvailableObjects[_iType][0];
         lAllListsAvailableObjects[_iType].Remove(goTmp);
         lAllListsUnAvailableObjects[_iType].Add(goTmp);

@@ -14,7 +14,7 @@ public class LANROREX_ShareManager : MonoBehaviour
 
 
     #region :::: FACEBOOK ::::
-    void Start()
+    void OnEnable()
     {
         FacebookPC.onLogin += OnFacebookPCLogin;
         FacebookPC.onFeedRequest += OnFacebookPCFeedRequest;

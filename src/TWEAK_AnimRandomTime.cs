@@ -15,6 +15,6 @@ public class TWEAK_AnimRandomTime : MonoBehaviour
 	{
 		// Setting a random start time within the clip length keeps copies that share this clip out
 		// of step.
-		aniAnimation[aniAnimation.clip.name].time = Random.Range( 0f, animation.clip.length );
+		aniAnimation[aniAnimation.clip.name].time = Random.Range( 0f, aniAnimation.clip.length );
 	}
 }

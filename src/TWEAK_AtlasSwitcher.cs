@@ -6,7 +6,7 @@ using UnityEngine;
 
 
 /// <summary>
-/// Points a UI atlas or font reference at the resource made for the current screen size.
+/// Points a UI atlas or font reference at the resource made for the current screen size, as its replacement.
 /// </summary>
 public class TWEAK_AtlasSwitcher : MonoBehaviour
 {
@@ -31,18 +31,18 @@ public class TWEAK_AtlasSwitcher : MonoBehaviour
 			{
 			case 0:
 				// Loading is skipped only when the current reference already has a replacement
-				// with the wanted name. Otherwise the asset is loaded from Resources/Atlas, and a
-				// missing asset leaves the reference null.
+				// with the wanted name. Otherwise the asset is loaded from Resources/Atlas as the
+				// reference's replacement, and a missing asset leaves the replacement null.
 				if ( scrptAtlas == null || scrptAtlas.replacement == null || scrptAtlas.replacement.name != "Atlas_SD" )
-				{ scrptAtlas = Resources.Load( "Atlas/Atlas_SD", typeof( UIAtlas ) ) as UIAtlas; }
+				{ scrptAtlas.replacement = Resources.Load( "Atlas/Atlas_SD", typeof( UIAtlas ) ) as UIAtlas; }
 				break;
 			case 1:
 				if ( scrptAtlas == null || scrptAtlas.replacement == null || scrptAtlas.replacement.name != "Atlas_HD" )
-				{ scrptAtlas = Resources.Load( "Atlas/Atlas_HD", typeof( UIAtlas ) ) as UIAtlas; }
+				{ scrptAtlas.replacement = Resources.Load( "Atlas/Atlas_HD", typeof( UIAtlas ) ) as UIAtlas; }
 				break;
 			case 2:
 				if ( scrptAtlas == null || scrptAtlas.replacement == null || scrptAtlas.replacement.name != "Atlas_UD" )
-				{ scrptAtlas = Resources.Load( "Atlas/Atlas_UD", typeof( UIAtlas ) ) as UIAtlas; }
+				{ scrptAtlas.replacement = Resources.Load( "Atlas/Atlas_UD", typeof( UIAtlas ) ) as UIAtlas; }
 				break;
 			}
 		}
@@ -54,15 +54,15 @@ public class TWEAK_AtlasSwitcher : MonoBehaviour
 				// Same rule for fonts: the replacement name decides whether Font_SD must be
 				// loaded.
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_SD" )
-				{ scrptFont = Resources.Load( "Atlas/Font_SD", typeof( UIFont ) ) as UIFont; }
+				{ scrptFont.replacement = Resources.Load( "Atlas/Font_SD", typeof( UIFont ) ) as UIFont; }
 				break;
 			case 1:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_HD" )
-				{ scrptFont = Resources.Load( "Atlas/Font_HD", typeof( UIFont ) ) as UIFont; }
+				{ scrptFont.replacement = Resources.Load( "Atlas/Font_HD", typeof( UIFont ) ) as UIFont; }
 				break;
 			case 2:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_UD" )
-				{ scrptFont = Resources.Load( "Atlas/Font_UD", typeof( UIFont ) ) as UIFont; }
+				{ scrptFont.replacement = Resources.Load( "Atlas/Font_UD", typeof( UIFont ) ) as UIFont; }
 				break;
 			}
 		}
@@ -73,15 +73,15 @@ public class TWEAK_AtlasSwitcher : MonoBehaviour
 			case 0:
 				// The second font set uses the same resolutions under its own resource names.
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_SD_Floraless" )
-				{ scrptFont = Resources.Load( "Atlas/Font_SD_Floraless", typeof( UIFont ) ) as UIFont; }
+				{ scrptFont.replacement = Resources.Load( "Atlas/Font_SD_Floraless", typeof( UIFont ) ) as UIFont; }
 				break;
 			case 1:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_HD_Floraless" )
-				{ scrptFont = Resources.Load( "Atlas/Font_HD_Floraless", typeof( UIFont ) ) as UIFont; }
+				{ scrptFont.replacement = Resources.Load( "Atlas/Font_HD_Floraless", typeof( UIFont ) ) as UIFont; }
 				break;
 			case 2:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_UD_Floraless" )
-				{ scrptFont = Resources.Load( "Atlas/Font_UD_Floraless", typeof( UIFont ) ) as UIFont; }
+				{ scrptFont.replacement = Resources.Load( "Atlas/Font_UD_Floraless", typeof( UIFont ) ) as UIFont; }
 				break;
 			}
 		}

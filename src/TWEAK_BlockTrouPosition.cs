@@ -73,6 +73,6 @@ public class TWEAK_BlockTrouPosition : MonoBehaviour {
 			}
 		}
 		
-		trdrBlockHole[_i].enabled = false;
+		tUsedBlockHole[_i].renderer.enabled = false;
 	}
 }

@@ -189,7 +189,7 @@ public class TWEAK_ElementPlacer : AI_GameElement {
 				//if there is a previous bonus set position in relatin with it
 				if(scrptElementPlacer != null)
 				{
-					iSide = iLastBonusSide;
+					iSide = scrptElementPlacer.GetLastBonusSide();
 				}else
 				{
 					//if there is no previous bonus place him on the middle
@@ -480,7 +480,7 @@ public class TWEAK_ElementPlacer : AI_GameElement {
 		{
 			iFrom = 1;
 		}
-		FillRandomList(iFrom,iNbObstacle);
+		FillRandomList(iFrom,tElementsPos.Length);
 		
 		for(int i = iFrom ; i < iNbObstacle ; i++)
 		{

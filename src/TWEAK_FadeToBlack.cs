@@ -88,7 +88,7 @@ public class TWEAK_FadeToBlack : IgnoreTimeScale
             {
                 if (iPhase == 1)
                 {
-                    fDurationInitStay -= Time.deltaTime;
+                    fDurationInitStay -= f;
                     if (fDurationInitStay < 0)
                     {
                         iPhase = 2;

@@ -62,6 +62,10 @@ public class TWEAK_LevelSelectionTextureSwitcher : MonoBehaviour
             {
                 NGUITools.SetActive(goButtonRight, false);
             }
+            else
+            {
+                NGUITools.SetActive(goButtonRight, true);
+            }
         }
         else
         {

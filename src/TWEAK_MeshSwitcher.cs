@@ -11,7 +11,7 @@ public class TWEAK_MeshSwitcher : AI_DisablableScript
         if (_bActive)
         {
             int iRand = Random.Range(0, tMeshes.Length);
-            if (mfMeshFilter.mesh != tMeshes[iRand])
+            if (mfMeshFilter.sharedMesh != tMeshes[iRand])
             {
                 mfMeshFilter.mesh = tMeshes[iRand];
             }
@@ -23,7 +23,7 @@ public class TWEAK_MeshSwitcher : AI_DisablableScript
         if (!bIsNotDeativatedByPool)
         {
             int iRand = Random.Range(0, tMeshes.Length);
-            if (mfMeshFilter.mesh != tMeshes[iRand])
+            if (mfMeshFilter.sharedMesh != tMeshes[iRand])
             {
                 mfMeshFilter.mesh = tMeshes[iRand];
             }

@@ -10,7 +10,7 @@ public class TWEAK_PNJ_Translator : AI_DisablableScript
     {
         if (bVisible)
         {
-            trsfCur.Translate(0f, 0f, Time.smoothDeltaTime * 1f, Space.Self);
+            trsfCur.Translate(0f, 0f, Time.smoothDeltaTime * fSpeed, Space.Self);
         }   
     }
 

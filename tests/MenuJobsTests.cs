@@ -98,6 +98,9 @@ public class MenuJobsTests : IDisposable
 		To<GUI_Home>("Back");
 		Assert.True(Game.Click("Play"));
 		Assert.True(Host.RunUntil(() => Host.LoadedLevel == "Level1", 10f));
+		// The level's menu works on the root that lived on, not on its prefab
+		Assert.True(Host.RunUntil(() => Shown<GUI_BoostSelection>() != null, 30f));
+		Assert.Same(GameObject.FindGameObjectWithTag("GUIRoot"), UnityEngine.Object.FindObjectOfType<LANROREX_InGameMenu>().goRoot);
 	}
 
 	[Fact]
@@ -134,7 +137,7 @@ public class MenuJobsTests : IDisposable
 	[Fact]
 	public void RegisterChecksEachFieldAndTakenNamesThenThePlayerSignsInAndIsRememberedAtTheNextStart()
 	{
-		string sName = "p" + Guid.NewGuid().ToString("N").Substring(0, 8), sMail = sName + "@mail.com";
+		string sName = "p" + Guid.NewGuid().ToString("N").Substring(0, 8), sMail = sName + "@mail.info";
 		Start();
 		To<GUI_Home>(null, 15f);
 		To<GUI_Login>("Connect");
@@ -156,6 +159,12 @@ public class MenuJobsTests : IDisposable
 			Assert.Equal(Language.Get(step[2]), reg.lblError.text);
 		}
 		Game.Type("DateDay", "17");
+		// A sponsor reaches the server, which knows no such player
+		Game.Type("Parrain", "nobody" + sName);
+		Assert.True(Game.Click("Register"));
+		Assert.True(Host.RunUntil(() => reg.lblError.text != "", 10f));
+		Assert.Equal(Language.Get("REGISTER_GENERIC_ERROR"), reg.lblError.text);
+		Game.Type("Parrain", "");
 		Assert.True(Game.Click("Register"));
 		To<GUI_Login>();
 
@@ -193,7 +202,8 @@ public class MenuJobsTests : IDisposable
 		Start();
 		To<GUI_Home>(null, 15f);
 		login = To<GUI_Login>("Connect");
-		Assert.Equal(new[] { sName, "secret1" }, new[] { login.inputMail.text, login.inputPass.text });
+		// The mail is remembered, the password is not kept
+		Assert.Equal(new[] { sName, "" }, new[] { login.inputMail.text, login.inputPass.text });
 	}
 
 	[Fact]

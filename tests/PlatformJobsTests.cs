@@ -113,17 +113,22 @@ public class PlatformJobsTests
 			Assert.True(Screen.fullScreen);
 			Assert.Equal("btn_full_screen_off", sprtFS.spriteName);
 
-			TWEAK_AtlasSwitcher atlas = UnityEngine.Object.FindObjectsOfType<TWEAK_AtlasSwitcher>().First(a => a.atlasType == AdditionnalCollection.eAtlasType.Atlas);
-			Assert.Equal("Atlas_HD", atlas.scrptAtlas.name);
+			// The root's reference atlas and fonts stay; what they are replaced with follows the window.
+			UIRoot root = GameObject.FindGameObjectWithTag("GUIRoot").GetComponent<UIRoot>();
+			TWEAK_AtlasSwitcher atlas = root.scrptAtlas.GetComponent<TWEAK_AtlasSwitcher>();
+			Assert.Same(root.scrptAtlas, atlas.scrptAtlas);
+			Assert.Equal("Atlas_HD", atlas.scrptAtlas.replacement.name);
+			Assert.Equal("Font_HD", root.scrptFont.replacement.name);
 			Game.Execute("screen 800 600");
 			Host.Run(0.1f);
-			Assert.Equal("Atlas_SD", atlas.scrptAtlas.name);
+			Assert.Equal("Atlas_SD", atlas.scrptAtlas.replacement.name);
+			Assert.Equal("Font_SD_Floraless", root.scrptFont2.replacement.name);
 
 			Assert.True(Game.Click("FullScreen"));
 			Host.Run(0.1f);
 			Assert.False(Screen.fullScreen);
 			Assert.Equal(1024, Screen.width);
-			Assert.Equal("Atlas_HD", atlas.scrptAtlas.name);
+			Assert.Equal("Atlas_HD", atlas.scrptAtlas.replacement.name);
 			Assert.Equal("btn_full_screen", sprtFS.spriteName);
 		});
 	}
@@ -251,6 +256,14 @@ public class PlatformJobsTests
 			Host.Run(1f);
 			Assert.Contains(coins.Select((c, i) => c.rotation != rot[i]), b => b);
 			Assert.Contains(people.Select((p, i) => p.transform.position != pos[i]), b => b);
+			// A stroller placed from the pool walks at its own speed.
+			AI_Pnj stroller = (AI_Pnj)store.scrptPoolManager.GetObject("Pnj_Stroller");
+			stroller.ActivateObject(true);
+			stroller.transform.position = store.scrptPlayer.transform.position + store.scrptPlayer.transform.forward * 10f;
+			stroller.GetComponent<TWEAK_PNJ_Translator>().fSpeed = 3f;
+			Vector3 vFrom = stroller.transform.position;
+			Host.Run(1f);
+			Assert.InRange(Vector3.Distance(vFrom, stroller.transform.position), 2.4f, 3.6f);
 
 			// Game sounds stop with the pause and come back slowed while slow motion lasts, those started during it too.
 			store.scrptGlobalSound.PlaySound("ambiance_city");
@@ -263,6 +276,9 @@ public class PlatformJobsTests
 			WaitFor<GUI_Pause>(3f);
 			Assert.False(src.isPlaying);
 			Assert.True(filter.enabled);
+			// A fade while the game is paused goes through to its end.
+			UnityEngine.Object.FindObjectOfType<LANROREX_InGameMenu>().FadeToBlack(0.2f, 0.3f, 0.2f);
+			Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<TWEAK_FadeToBlack>() == null, 2f), "fade in pause");
 			Click("Resume");
 			Assert.True(Host.RunUntil(() => gm.state == AdditionnalCollection.eGameState.Play, 3f));
 			Assert.True(src.isPlaying);

@@ -193,7 +193,7 @@ public class RunJobsTests : IDisposable
 		{
 			Steer(p);
 			d = p.GetPlayerSplineSide() == AC.eSide.Left ? 1 : -1;
-			return Store.scrptGameManager.GetTotalDistance() > 25 && p.GetPlayerState() == AC.ePlayerState.Run && !Ahead(p, 20f).Any(x => InLane(p, x.Value, 0) || InLane(p, x.Value, d));
+			return Store.scrptGameManager.GetTotalDistance() > 5 && p.GetPlayerState() == AC.ePlayerState.Run && !Ahead(p, 30f).Any();
 		}, 15f, "a clear stretch");
 		Release();
 		int iSide = (int)p.GetPlayerSplineSide();
@@ -319,6 +319,44 @@ public class RunJobsTests : IDisposable
 			Host.Run(0.6f);
 		}
 		WaitFor(() => Host.LoadedLevel == "MainMenu" && Shown<GUI_Home>() != null, 20f, "main menu");
+	}
+
+	[Fact]
+	public void TrackTakesFullMalusListsEveryRowTheHoleInUseAndARefilledPool()
+	{
+		ToBoostSelection(RuntimePlatform.WindowsPlayer, 0);
+		Play();
+		// Ten maluses from fractions that do not give whole counts: every list is full
+		LANROREX_MalusStore store = Object.FindObjectOfType<LANROREX_MalusStore>();
+		store.iNbMalusPerDifficulty = 10;
+		store.gameObject.SendMessage("ComputeMalusArray");
+		Assert.All(store.tMalusList, l => Assert.DoesNotContain(null, l.malus));
+
+		// Asked by index past what it holds, the pool fills up again
+		LANROREX_PoolManager pool = Store.scrptPoolManager;
+		int iCoin = Array.FindIndex(pool.tObjects, o => o.name == "Bonus_Coin");
+		for (int i = 0; i <= pool.tiNbObjectInPool[iCoin]; i++)
+		{
+			Assert.NotNull(pool.GetObject(iCoin));
+		}
+
+		// A flipped block hides the hole of its flipped order, even after its fillers were shown
+		TWEAK_BlockTrouPosition holes = Object.FindObjectsOfType<TWEAK_BlockTrouPosition>().First(h => h.gameObject.activeInHierarchy);
+		holes.EnableBlockFiller();
+		GameObject[] tFlipped = holes.GetBlockHoles(true);
+		holes.DisableHole(0);
+		Assert.False(tFlipped[0].renderer.enabled);
+		Assert.True(holes.tgoBlockHole[0].renderer.enabled);
+
+		// Obstacles go on any row of a block, the last ones too
+		AI_Block[] blocks = Object.FindObjectsOfType<AI_Block>().Where(b => b.gameObject.activeInHierarchy && b.scrptPreviousBlock != null && b.GetBlockType() != AC.eBlockType.T).ToArray();
+		for (int i = 0; i < 30; i++)
+		{
+			blocks[i % blocks.Length].InitElementPlacer();
+		}
+		Host.Run(1.5f);
+		TWEAK_ElementPlacer[] placers = Object.FindObjectsOfType<TWEAK_ElementPlacer>().Where(x => x.gameObject.activeInHierarchy).ToArray();
+		Assert.Contains(Object.FindObjectsOfType<AI_Malus>(), m => m.gameObject.activeInHierarchy && placers.Any(x => ReferenceEquals(m.tElementsPos, x.tElementsPos.Last().element)));
 	}
 
 	// A bonus from the pool, as an element placer takes one, put in the runner's path.

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Text;
 using Example;
 using LitJson;
@@ -245,6 +246,13 @@ public class ScoresShopTests
 			Assert.True(Game.Click("Share"));
 			Assert.Equal(iPosts + 1, FacebookPC.SharedPosts.Count);
 			Assert.StartsWith("I just ran ", FacebookPC.SharedPosts.Last().text);
+
+			// Shown again after the high scores, the End screen still answers each achievement once.
+			Go<GUI_HighScore>("HighScore");
+			Go<GUI_End>("Back");
+			GUI_AchievementWindow window = Game.ShownScreens().OfType<GUI_End>().First().scrptAchivementWindow;
+			Delegate handlers = (Delegate)typeof(GUI_AchievementWindow).GetField("evtTweenFinished", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+			Assert.Single(handlers.GetInvocationList());
 		});
 	}
 

@@ -219,6 +219,12 @@ namespace GameServer
 			{
 				errors.Add("civ");
 			}
+			// A sponsor, when given, is the name of a player already signed up.
+			string sponsor = Str(req, "sponsor").Trim();
+			if (sponsor.Length > 0 && !players.Any(x => x.sName.Equals(sponsor, StringComparison.OrdinalIgnoreCase)))
+			{
+				errors.Add("sponsor");
+			}
 			if (errors.Count > 0)
 			{
 				return Error("ValidationError", errors.ToArray());
