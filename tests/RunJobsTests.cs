@@ -322,7 +322,7 @@ public class RunJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void TrackTakesFullMalusListsEveryRowTheHoleInUseAndARefilledPool()
+	public void TrackTakesFullMalusListsARefilledPoolTheHoleInUseTheBonusTrailAndEveryRow()
 	{
 		ToBoostSelection(RuntimePlatform.WindowsPlayer, 0);
 		Play();
@@ -357,6 +357,19 @@ public class RunJobsTests : IDisposable
 		Host.Run(1.5f);
 		TWEAK_ElementPlacer[] placers = Object.FindObjectsOfType<TWEAK_ElementPlacer>().Where(x => x.gameObject.activeInHierarchy).ToArray();
 		Assert.Contains(Object.FindObjectsOfType<AI_Malus>(), m => m.gameObject.activeInHierarchy && placers.Any(x => ReferenceEquals(m.tElementsPos, x.tElementsPos.Last().element)));
+
+		// The first bonus row of a block goes on from the last one of the block before
+		// (a side other than the new placers' first one when the track has it)
+		AI_Block next = blocks.Where(b => b.scrptPreviousBlock.GetScrptElementPlacer() != null).OrderBy(b => b.scrptPreviousBlock.GetScrptElementPlacer().GetLastBonusSide() == 0).First();
+		int iLastSide = next.scrptPreviousBlock.GetScrptElementPlacer().GetLastBonusSide();
+		List<TWEAK_ElementPlacer> lPlacers = new List<TWEAK_ElementPlacer>();
+		for (int i = 0; i < 5; i++)
+		{
+			next.InitElementPlacer();
+			lPlacers.Add(next.GetScrptElementPlacer());
+		}
+		Host.Run(0.5f);
+		Assert.All(lPlacers, x => Assert.False(x.tElementsPos[0].element[iLastSide].gameObject.activeSelf));
 	}
 
 	// A bonus from the pool, as an element placer takes one, put in the runner's path.
