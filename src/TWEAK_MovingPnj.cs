@@ -75,7 +75,7 @@ public class TWEAK_MovingPnj : AI_DisablableScript
                 bGoBack = true;
                 trsfCur.Rotate(0f, 180f, 0f, Space.Self);
             }
-            else if (bGoBack && Vector3.SqrMagnitude(trsfCur.position - vInitPos) < fMaxDstFromInitPos)
+            else if (Vector3.SqrMagnitude(trsfCur.position - vInitPos) < fMaxDstFromInitPos)
             {
                 bGoBack = false;
             }
