@@ -65,7 +65,7 @@ public class AI_Camera : MonoBehaviour
 	private float fLastXRotation = 0;
     private float fShakeTimer = 0;
 	
-	private float iCurRotateSide = 0;
+	private float fCurRotateSide = 0;
 	
 	void Awake()
 	{
@@ -159,7 +159,7 @@ public class AI_Camera : MonoBehaviour
 		
 		float fTargetRotation = 1 - (Mathf.Abs(Vector3.Dot(trsfTarget.right, Vector3.forward)) + Mathf.Abs(Vector3.Dot(trsfTarget.right, Vector3.right)));
 	
-		fTargetRotation *= iCurRotateSide;
+		fTargetRotation *= fCurRotateSide;
 	
 		return fTargetRotation;
 	}
@@ -192,7 +192,7 @@ public class AI_Camera : MonoBehaviour
 		
 		AdditionnalCollection.eSide ePlayerSplineSide = _scrptPlayer.GetPlayerSplineSide();
 		
-		iCurRotateSide = _scrptPlayer.GetRotateSide();
+		fCurRotateSide = _scrptPlayer.GetRotateSide();
 		
 		switch(ePlayerSplineSide)
 		{
@@ -227,7 +227,7 @@ public class AI_Camera : MonoBehaviour
 	
 	void OnContactNewBlock(AI_Player _scrptPlayer)
 	{
-		iCurRotateSide = _scrptPlayer.GetRotateSide();
+		fCurRotateSide = _scrptPlayer.GetRotateSide();
 	}
 	
 	public void ReInitCamera()
