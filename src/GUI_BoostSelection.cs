@@ -122,8 +122,7 @@ public class GUI_BoostSelection : GUI_Base {
 
 	public void OnBtnBoost(GameObject go)
 	{
-		TWEAK_BoostButton scrptBtn = go.GetComponent<TWEAK_BoostButton>();
-		scrptCurBoostButtonBuying = scrptBtn;
+		scrptCurBoostButtonBuying = go.GetComponent<TWEAK_BoostButton>();
 		if (scrptDataManager.GetAllBoughtBoost().Count < 2 
 		    || scrptDataManager.IsBoostBought(scrptCurBoostButtonBuying.scrptBoost))
 		{

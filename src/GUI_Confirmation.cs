@@ -170,9 +170,9 @@ public class GUI_Confirmation : GUI_Base
 			NGUITools.SetActive ( sprtBillError.gameObject, false);
 			NGUITools.SetActive ( scrptBtnLeft.gameObject, false);
 			NGUITools.SetActive ( scprtBtnYesMoreBillz.gameObject, false);
-			Vector3 lTemp = scrptLblText.transform.position;
-			lTemp.z = -1.2f;
-			scrptLblText.transform.position = lTemp;
+			Vector3 vLblPosition = scrptLblText.transform.position;
+			vLblPosition.z = -1.2f;
+			scrptLblText.transform.position = vLblPosition;
 			NGUITools.SetActive ( sprtCadre.gameObject, true);
 			NGUITools.SetActive ( scrptBtnRight.gameObject, true);
 			sprtBg.alpha = 0.5f;

@@ -60,10 +60,10 @@ public class GUI_Cursor : GUI_Base {
 			if(aAllBtns[i].gameObject.active)
 			{
 				// Look if the game object has a Collider Component
-				Collider collider2D = aAllBtns[i].GetComponent<UnityEngine.Collider>();
+				Collider colBtn = aAllBtns[i].GetComponent<UnityEngine.Collider>();
 				
 				// Look if the collider is not null and enabled
-				if(collider2D && collider2D.enabled)
+				if(colBtn && colBtn.enabled)
 				{
 					lgoBtns.Add(aAllBtns[i].gameObject);
 				}
@@ -158,9 +158,9 @@ public class GUI_Cursor : GUI_Base {
 	{
 		// y is inverted because coordinate system differs between unity & gui 
 		// a Bound's y-max corresponds to a Rect's y-min
-		Vector3 cen = curCam.WorldToScreenPoint(new Vector3(bounds.min.x, bounds.max.y, 0));
-		Vector3 ext = curCam.WorldToScreenPoint(new Vector3(bounds.max.x, bounds.min.y, 0));
-		return new Rect(cen.x, Screen.height - cen.y, ext.x - cen.x, cen.y - ext.y);
+		Vector3 vTopLeft = curCam.WorldToScreenPoint(new Vector3(bounds.min.x, bounds.max.y, 0));
+		Vector3 vBottomRight = curCam.WorldToScreenPoint(new Vector3(bounds.max.x, bounds.min.y, 0));
+		return new Rect(vTopLeft.x, Screen.height - vTopLeft.y, vBottomRight.x - vTopLeft.x, vTopLeft.y - vBottomRight.y);
 	}
 
 	/****************************

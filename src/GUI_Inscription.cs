@@ -132,8 +132,8 @@ public class GUI_Inscription : GUI_Base
 
         }
 
-        int testanous;
-        if (!int.TryParse (inputDateDay.text, out testanous) || !int.TryParse (inputDateMonth.text, out testanous) || !int.TryParse (inputDateYear.text, out testanous)) {
+        int iParsed;
+        if (!int.TryParse (inputDateDay.text, out iParsed) || !int.TryParse (inputDateMonth.text, out iParsed) || !int.TryParse (inputDateYear.text, out iParsed)) {
             lblError.text = Language.Get ("REGISTER_ERROR_DATE_INVALID");
             return false;
         }

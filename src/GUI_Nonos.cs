@@ -72,7 +72,7 @@ public class GUI_Nonos : GUI_Base
         }
     }
 
-    public void OnApplicationPause (bool bFocus)
+    public void OnApplicationPause (bool bPause)
     {
         bFocusChanged = true;
     }
