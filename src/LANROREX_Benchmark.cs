@@ -99,9 +99,9 @@ public class LANROREX_Benchmark : MonoBehaviour
 		StateMethod = new FState(EnterBenchmark);
 	}
 
-    void IncreaseQuality(int iQuality, bool _bIncrease)
+    void IncreaseQuality(int _iQuality, bool _bIncrease)
     {
-        switch (iQuality)
+        switch (_iQuality)
         {
             case 4:
                 if (_bIncrease)

@@ -218,18 +218,18 @@ public class LANROREX_BlockPlacer : MonoBehaviour {
 		}
 	}
 
-	private bool BlockCanBeFlipped(AI_Block _tscrptBlock, AI_Block _scrptPreviousBlock, List<AI_Block> _lCreatedBlocks){
+	private bool BlockCanBeFlipped(AI_Block _scrptBlock, AI_Block _scrptPreviousBlock, List<AI_Block> _lCreatedBlocks){
 
 		if(_scrptPreviousBlock.GetBlockType() == AdditionnalCollection.eBlockType.T)
 		{
 			if(_lCreatedBlocks == lCreatedBlocksBranch0){
-				if(_tscrptBlock.tiAvailablePath[0] + _scrptPreviousBlock.tiAvailablePath[2] == 2)
+				if(_scrptBlock.tiAvailablePath[0] + _scrptPreviousBlock.tiAvailablePath[2] == 2)
 				{
 					return true;
 				}
 			}
 			else{
-				if(_tscrptBlock.tiAvailablePath[2] + _scrptPreviousBlock.tiAvailablePath[0] == 2)
+				if(_scrptBlock.tiAvailablePath[2] + _scrptPreviousBlock.tiAvailablePath[0] == 2)
 				{
 					return true;
 				}
@@ -237,9 +237,9 @@ public class LANROREX_BlockPlacer : MonoBehaviour {
 		}
 		else{
 
-			if(_tscrptBlock.tiAvailablePath[2] + _scrptPreviousBlock.tiAvailablePath[0] == 2 ||
-		   	_tscrptBlock.tiAvailablePath[1] + _scrptPreviousBlock.tiAvailablePath[1] == 2 ||
-		   	_tscrptBlock.tiAvailablePath[0] + _scrptPreviousBlock.tiAvailablePath[2] == 2){
+			if(_scrptBlock.tiAvailablePath[2] + _scrptPreviousBlock.tiAvailablePath[0] == 2 ||
+		   	_scrptBlock.tiAvailablePath[1] + _scrptPreviousBlock.tiAvailablePath[1] == 2 ||
+		   	_scrptBlock.tiAvailablePath[0] + _scrptPreviousBlock.tiAvailablePath[2] == 2){
 				
 				return true;
 			}

@@ -107,9 +107,9 @@ public class LANROREX_DataManager : MonoBehaviour {
 	}
 
 	public string GetPendingAchievement(){
-		Dictionary<string, AdditionnalCollection.Achievement>.Enumerator Achievement = dAchievements.GetEnumerator();
-		while(Achievement.MoveNext()){
-			AdditionnalCollection.Achievement sAchievement = Achievement.Current.Value;
+		Dictionary<string, AdditionnalCollection.Achievement>.Enumerator enumAchievements = dAchievements.GetEnumerator();
+		while(enumAchievements.MoveNext()){
+			AdditionnalCollection.Achievement sAchievement = enumAchievements.Current.Value;
 			if(sAchievement.bIsPending){
 				return sAchievement.sId;
 			}

@@ -118,7 +118,7 @@ public class LANROREX_EndMenu :LANROREX_BaseMenu  {
 	//============================================================================
 	#region MenuAPI Methods
 	
-	public void ShowMenu(int _iCoins, int _iDistance, int _Score) {}
+	public void ShowMenu(int _iCoins, int _iDistance, int _iScore) {}
 	
 	#endregion
 	

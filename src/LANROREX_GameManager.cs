@@ -55,7 +55,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 	private LANROREX_Sound scrptLANROREXSound;
 	
 	
-	private float lLastBonusTimeTaken;
+	private float fLastBonusTimeTaken;
 	private int iCurBonusSoundIndice;
 	
 	#endregion
@@ -211,7 +211,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 		{
 			case AdditionnalCollection.eBonusType.Coins:
 				
-				if (Time.time - lLastBonusTimeTaken < 0.2f)
+				if (Time.time - fLastBonusTimeTaken < 0.2f)
 				{
 					iCurBonusSoundIndice = Mathf.Clamp(iCurBonusSoundIndice + 1, 0, 4);
 				}
@@ -220,7 +220,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 					iCurBonusSoundIndice = 0;
 				}
 				
-				lLastBonusTimeTaken = Time.time;
+				fLastBonusTimeTaken = Time.time;
 				scrptSound.PlaySound(sBonusSoundNames[iCurBonusSoundIndice], 0.3f);
 				
 				if(Mathf.Abs(iNbCoins - (fSin1 + fUp)) > 1)

@@ -88,15 +88,15 @@ public class LANROREX_InGameMenu : LANROREX_BaseMenu
         scrptGUITutorial = scrptGUITutorialPrefab.CreateGUI(scrptGUITutorial) as GUI_Tutorial;
         scrptGUINonos = scrptGUINonosPrefab.CreateGUI(scrptGUINonos) as GUI_Nonos;
 
-        GameObject objLoading = GameObject.FindGameObjectWithTag("GUI_Loading");
-        if( objLoading == null )
+        GameObject goLoading = GameObject.FindGameObjectWithTag("GUI_Loading");
+        if( goLoading == null )
         {
             scrptGUILoading = scrptGUILoadingPrefab.CreateGUI(scrptGUILoading) as GUI_Loading;
             scrptGUILoading.InitGUI(camCameraGui, true, 1, scrptRoot);
         }
         else
         {
-            scrptGUILoading = objLoading.GetComponent<GUI_Loading>();
+            scrptGUILoading = goLoading.GetComponent<GUI_Loading>();
         }
 
         if ( LANROREX_StaticFunctions.GetIsGClusterVersion() && !LANROREX_StaticFunctions.GetIsStandAloneVersion() )

@@ -47,8 +47,8 @@ public class LANROREX_InputManager : MonoBehaviour
 		}
 		else
 		{
-			float vVert = Input.GetAxis("Vertical");
-			if(vVert < 0.0f)
+			float fVertical = Input.GetAxis("Vertical");
+			if(fVertical < 0.0f)
 			{
 				return(true);
 			}
@@ -146,10 +146,10 @@ public class LANROREX_InputManager : MonoBehaviour
 					}
 					iPrevNbTouch = Input.touchCount;
 
-					Vector3 done = (Vector3)touch.position - priorPositionByTouch[touch.fingerId];
+					Vector3 vDelta = (Vector3)touch.position - priorPositionByTouch[touch.fingerId];
 					priorPositionByTouch[touch.fingerId] = touch.position;
 
-					if ( done.sqrMagnitude > 200.0f * Time.deltaTime  ) 
+					if ( vDelta.sqrMagnitude > 200.0f * Time.deltaTime  ) 
 					{
 						ComputeTouch(touch.deltaPosition);
 
@@ -205,8 +205,7 @@ public class LANROREX_InputManager : MonoBehaviour
 						fTouchY = fVerticalAxis;
 					}
 
-					Vector2 vTest =  new Vector2(fTouchX, fTouchY);
-					ComputeTouch(vTest);
+					ComputeTouch(new Vector2(fTouchX, fTouchY));
 				}
 				else
 				{
@@ -238,7 +237,7 @@ public class LANROREX_InputManager : MonoBehaviour
 		float fAbsX = Mathf.Abs(fTouchX);
 		float fAbsY = Mathf.Abs(fTouchY);
 		
-		AdditionnalCollection.eGesture scrptGesture = AdditionnalCollection.eGesture.None;
+		AdditionnalCollection.eGesture eNewGesture = AdditionnalCollection.eGesture.None;
 		float fMin = 0;
 
 		if(fAbsX >= fAbsY)
@@ -249,20 +248,20 @@ public class LANROREX_InputManager : MonoBehaviour
 				{
 					if(fTouchY < -fMin)
 					{
-						scrptGesture = AdditionnalCollection.eGesture.DownRight;
+						eNewGesture = AdditionnalCollection.eGesture.DownRight;
 					}
 					else if(fTouchY > fMin)
 					{
-						scrptGesture = AdditionnalCollection.eGesture.UpRight;
+						eNewGesture = AdditionnalCollection.eGesture.UpRight;
 					}
 					else
 					{
-						scrptGesture = AdditionnalCollection.eGesture.Right;
+						eNewGesture = AdditionnalCollection.eGesture.Right;
 					}
 				}
 				else
 				{
-					scrptGesture = AdditionnalCollection.eGesture.Right;
+					eNewGesture = AdditionnalCollection.eGesture.Right;
 				}
 			}
 			else if(fTouchX < -fMin)
@@ -273,20 +272,20 @@ public class LANROREX_InputManager : MonoBehaviour
 				
 					if(fTouchY < -fMin)
 					{
-						scrptGesture = AdditionnalCollection.eGesture.DownLeft;
+						eNewGesture = AdditionnalCollection.eGesture.DownLeft;
 					}
 					else if(fTouchY > fMin)
 					{
-						scrptGesture = AdditionnalCollection.eGesture.UpLeft;
+						eNewGesture = AdditionnalCollection.eGesture.UpLeft;
 					}
 					else
 					{
-						scrptGesture = AdditionnalCollection.eGesture.Left;
+						eNewGesture = AdditionnalCollection.eGesture.Left;
 					}
 				}
 				else
 				{
-					scrptGesture = AdditionnalCollection.eGesture.Left;
+					eNewGesture = AdditionnalCollection.eGesture.Left;
 				}
 			}
 		}
@@ -294,18 +293,18 @@ public class LANROREX_InputManager : MonoBehaviour
 		{
 			if(fTouchY < -fMin)
 			{
-				scrptGesture = AdditionnalCollection.eGesture.Down;
+				eNewGesture = AdditionnalCollection.eGesture.Down;
 			}
 			else if(fTouchY > fMin)
 			{
-				scrptGesture = AdditionnalCollection.eGesture.Up;
+				eNewGesture = AdditionnalCollection.eGesture.Up;
 			}
 			else
 			{
-				scrptGesture = AdditionnalCollection.eGesture.None;
+				eNewGesture = AdditionnalCollection.eGesture.None;
 			}
 		}
 		
-		gesture = scrptGesture;
+		gesture = eNewGesture;
 	}
 }

@@ -63,16 +63,16 @@ public class LANROREX_MainMenu : LANROREX_BaseMenu
 		scrptGUIIncription		= scrptGUIIncriptionPrefab.CreateGUI(scrptGUIIncription)			as GUI_Inscription;
 		scrptGUINonos			= scrptGUINonosPrefab.CreateGUI(scrptGUINonos)						as GUI_Nonos;
 		
-		GameObject scrptGOGUILoading = GameObject.FindGameObjectWithTag("GUI_Loading");
+		GameObject goGUILoading = GameObject.FindGameObjectWithTag("GUI_Loading");
 		
-		if(scrptGOGUILoading == null)
+		if(goGUILoading == null)
 		{
 			scrptGUILoading		= scrptGUILoadingPrefab.CreateGUI(scrptGUILoading)					as GUI_Loading;
 			scrptGUILoading.InitGUI(camCameraGui, true, 1, scrptRoot);
 		}	
 		else
 		{
-			scrptGUILoading 	=  scrptGOGUILoading.GetComponent<GUI_Loading>();
+			scrptGUILoading 	=  goGUILoading.GetComponent<GUI_Loading>();
 		}
 	
 		if(LANROREX_StaticFunctions.GetIsGClusterVersion() == true && LANROREX_StaticFunctions.GetIsStandAloneVersion() == false)
@@ -404,9 +404,9 @@ public class LANROREX_MainMenu : LANROREX_BaseMenu
 	//---------------------------------------------------------
 	private void OnBtnLeftConfirmationClicked(object _sender)
 	{
-		GUI_Confirmation evt = (GUI_Confirmation)_sender;
+		GUI_Confirmation scrptSender = (GUI_Confirmation)_sender;
 
-		switch(evt.confirmationType)
+		switch(scrptSender.confirmationType)
 		{
 			case AdditionnalCollection.eConfirmationType.NeedToLoginToBuyBillz:
 				scrptGUIConfirmation.HideGUITweenToRight();
@@ -427,8 +427,8 @@ public class LANROREX_MainMenu : LANROREX_BaseMenu
 	//---------------------------------------------------------
 	private void OnBtnRightConfirmationClicked(object _sender)
 	{
-		GUI_Confirmation evt = (GUI_Confirmation)_sender;
-		switch(evt.confirmationType)
+		GUI_Confirmation scrptSender = (GUI_Confirmation)_sender;
+		switch(scrptSender.confirmationType)
 		{
 			case AdditionnalCollection.eConfirmationType.NeedToLoginToBuyBillz:
 				scrptGUIConfirmation.HideGUITweenToRight();

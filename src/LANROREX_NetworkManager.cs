@@ -57,7 +57,6 @@ public class LANROREX_NetworkManager : MonoBehaviour
     //Server Datas
     private LitJson.JsonData dataHighScore;
 
-    private static Dictionary<string, int> cm;
     #endregion
 
     #endregion
