@@ -77,10 +77,10 @@ public class TWEAK_AnimTrigger : AI_DisablableScript
 			// Squared distance avoids a square root; the spline check below runs on every pass,
 			// even when the player is far.
 			float fDst = Vector3.SqrMagnitude( trsfCur.position - trsfPlayer.position );
-			bool bPlayerNear = true;
+			bool bOnSameSpline = true;
 			if ( !bDontCheckSameSpline )
 			{
-				bPlayerNear = CheckSameSpline();
+				bOnSameSpline = CheckSameSpline();
 			}
 			// Example: with fDetectionDistance 25 and the player 4 units away, 16 < 25, so the
 			// clips may trigger.
@@ -90,7 +90,7 @@ public class TWEAK_AnimTrigger : AI_DisablableScript
 				if ( !bFirstAnimePlayed )
 				{
 					// ...If the player is on the same spline as the malus or if we dont need to.
-					if ( ( bPlayerNear || bDontCheckSameSplineOnlyForFirstAnimation ) )
+					if ( ( bOnSameSpline || bDontCheckSameSplineOnlyForFirstAnimation ) )
 					{
 						// An empty name leaves bFirstAnimePlayed false, so this branch is tried
 						// again on every pass.
@@ -118,8 +118,8 @@ public class TWEAK_AnimTrigger : AI_DisablableScript
 				// If the queued anime hasn't been played yet...
 				if ( !bQueuedAnimePlayed )
 				{
-					// ...and the player is near.
-					if ( bPlayerNear )
+					// ...and the player is on the same spline.
+					if ( bOnSameSpline )
 					{
 						// With no queued clip, only bVisible is cleared below, and that still
 						// stops further checks until the object becomes visible again.

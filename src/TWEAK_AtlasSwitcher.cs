@@ -29,18 +29,18 @@ public class TWEAK_AtlasSwitcher : MonoBehaviour
 		{
 			switch ( iScreenType )
 			{
-			case 0:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_SD:
 				// Loading is skipped only when the current reference already has a replacement
 				// with the wanted name. Otherwise the asset is loaded from Resources/Atlas as the
 				// reference's replacement, and a missing asset leaves the replacement null.
 				if ( scrptAtlas == null || scrptAtlas.replacement == null || scrptAtlas.replacement.name != "Atlas_SD" )
 				{ scrptAtlas.replacement = Resources.Load( "Atlas/Atlas_SD", typeof( UIAtlas ) ) as UIAtlas; }
 				break;
-			case 1:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_HD:
 				if ( scrptAtlas == null || scrptAtlas.replacement == null || scrptAtlas.replacement.name != "Atlas_HD" )
 				{ scrptAtlas.replacement = Resources.Load( "Atlas/Atlas_HD", typeof( UIAtlas ) ) as UIAtlas; }
 				break;
-			case 2:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_UD:
 				if ( scrptAtlas == null || scrptAtlas.replacement == null || scrptAtlas.replacement.name != "Atlas_UD" )
 				{ scrptAtlas.replacement = Resources.Load( "Atlas/Atlas_UD", typeof( UIAtlas ) ) as UIAtlas; }
 				break;
@@ -50,17 +50,17 @@ public class TWEAK_AtlasSwitcher : MonoBehaviour
 		{
 			switch ( iScreenType )
 			{
-			case 0:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_SD:
 				// Same rule for fonts: the replacement name decides whether Font_SD must be
 				// loaded.
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_SD" )
 				{ scrptFont.replacement = Resources.Load( "Atlas/Font_SD", typeof( UIFont ) ) as UIFont; }
 				break;
-			case 1:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_HD:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_HD" )
 				{ scrptFont.replacement = Resources.Load( "Atlas/Font_HD", typeof( UIFont ) ) as UIFont; }
 				break;
-			case 2:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_UD:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_UD" )
 				{ scrptFont.replacement = Resources.Load( "Atlas/Font_UD", typeof( UIFont ) ) as UIFont; }
 				break;
@@ -70,16 +70,16 @@ public class TWEAK_AtlasSwitcher : MonoBehaviour
 		{
 			switch ( iScreenType )
 			{
-			case 0:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_SD:
 				// The second font set uses the same resolutions under its own resource names.
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_SD_Floraless" )
 				{ scrptFont.replacement = Resources.Load( "Atlas/Font_SD_Floraless", typeof( UIFont ) ) as UIFont; }
 				break;
-			case 1:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_HD:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_HD_Floraless" )
 				{ scrptFont.replacement = Resources.Load( "Atlas/Font_HD_Floraless", typeof( UIFont ) ) as UIFont; }
 				break;
-			case 2:
+			case (int)LANROREX_Constants.eScreenType.SCREEN_UD:
 				if ( scrptFont == null || scrptFont.replacement == null || scrptFont.replacement.name != "Font_UD_Floraless" )
 				{ scrptFont.replacement = Resources.Load( "Atlas/Font_UD_Floraless", typeof( UIFont ) ) as UIFont; }
 				break;

@@ -53,9 +53,9 @@ public class TWEAK_ElementPlacer : AI_GameElement {
 			if(lBonus != null)
 			{
 				fTmpDelay = 0;
-				foreach(AI_Bonus m in lBonus)
+				foreach(AI_Bonus scrptBonus in lBonus)
 				{
-				  	m.DestroyBonus(fTmpDelay);
+				  	scrptBonus.DestroyBonus(fTmpDelay);
 					fTmpDelay += Time.deltaTime;
 				}
 				lBonus.Clear();
@@ -267,9 +267,9 @@ public class TWEAK_ElementPlacer : AI_GameElement {
 		//our current bonus in the spline
 		Transform trsfBonusPosition = _scrptBonus.transform;
 		//find the number of bonus to create for each line
-		int j = _iNbBonusToDuplicate*2+1;
+		int iNbBonusOnLine = _iNbBonusToDuplicate*2+1;
 		//on left we add one more element
-		int iNbBonusToCreateOnLeft = (j)/2;
+		int iNbBonusToCreateOnLeft = iNbBonusOnLine/2;
 		AI_Bonus[] tScrptBonu = new AI_Bonus[(_iNbBonusToDuplicate*2) +1];
 		
 		ltBonus.Add(tScrptBonu);
@@ -292,7 +292,7 @@ public class TWEAK_ElementPlacer : AI_GameElement {
 		splineIterator.SetOffset(fSplineAvancement);
 		trsfBonusPosition.position = splineIterator.GetPosition()+vBonusOffSet;
 		
-		int k2 = 0;
+		int iNbCreatedPerSide = 0;
 
 		tScrptBonu[iNbBonusToCreateOnLeft] = _scrptBonus;
 		for(int i = 0 ; i < _iNbBonusToDuplicate; i++)
@@ -300,20 +300,20 @@ public class TWEAK_ElementPlacer : AI_GameElement {
 			//offset setting
 			float fOffSet = (i+1)*2.1f;
 			//iNb of bonus created
-			k2++;
+			iNbCreatedPerSide++;
 			//create 2 others bonus
-			tScrptBonu[iNbBonusToCreateOnLeft+k2] = CreateBonusAlongSpline(_sBonusTypeName,fSplineAvancement, fOffSet);
-			tScrptBonu[iNbBonusToCreateOnLeft-k2] = CreateBonusAlongSpline(_sBonusTypeName,fSplineAvancement, -fOffSet);
+			tScrptBonu[iNbBonusToCreateOnLeft+iNbCreatedPerSide] = CreateBonusAlongSpline(_sBonusTypeName,fSplineAvancement, fOffSet);
+			tScrptBonu[iNbBonusToCreateOnLeft-iNbCreatedPerSide] = CreateBonusAlongSpline(_sBonusTypeName,fSplineAvancement, -fOffSet);
 		}
 		//set left right relation
-		for(int i = 0; i < j; i++)
+		for(int i = 0; i < iNbBonusOnLine; i++)
 		{
 			if(i > 0)
 			{
 				tScrptBonu[i].scrptPrevBonus = tScrptBonu[i - 1];
 	
 			}
-			if(i < j-1)
+			if(i < iNbBonusOnLine-1)
 			{
 				tScrptBonu[i].scrptNextBonus = tScrptBonu[i + 1];
 			}

@@ -10,7 +10,7 @@ public class TWEAK_FPS_Counter : MonoBehaviour {
 	
 	void Start()
 	{
-		if( !(bool)guiText )
+		if( !guiText )
 		{
 			enabled = false;
 			return;

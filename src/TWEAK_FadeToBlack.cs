@@ -73,13 +73,13 @@ public class TWEAK_FadeToBlack : IgnoreTimeScale
     // Update is called once per frame
     void Update ()
     {
-        float f = UpdateRealTimeDelta();
+        float fDeltaTime = UpdateRealTimeDelta();
 
         if (!bStay)
         {
             if (fDuration > 0)
             {
-                fDuration = Mathf.Clamp(fDuration - f, 0, fDuration);
+                fDuration = Mathf.Clamp(fDuration - fDeltaTime, 0, fDuration);
                 fCur = (1 - fDuration / fCurDurationInit) * (fTo - fFrom) + fFrom;
                 textureColor.a = fCur;
                 guiTexture.color = textureColor;
@@ -88,7 +88,7 @@ public class TWEAK_FadeToBlack : IgnoreTimeScale
             {
                 if (iPhase == 1)
                 {
-                    fDurationInitStay -= f;
+                    fDurationInitStay -= fDeltaTime;
                     if (fDurationInitStay < 0)
                     {
                         iPhase = 2;
