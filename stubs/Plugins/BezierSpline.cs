@@ -32,7 +32,7 @@ public class BaseSpline
 {
 	const int SamplesPerSegment = 32;
 
-	readonly Vector3[] p;
+	readonly Vector3[] tvPoints;
 	readonly int iSegments;
 	// fCumul[i] = arc length from the start to the sample i (parameter i / SamplesPerSegment).
 	readonly float[] fCumul;
@@ -45,11 +45,11 @@ public class BaseSpline
 			_points = new Vector3[] { Vector3.zero };
 		if (_points.Length == 2)
 			_points = new Vector3[] { _points[0], Vector3.Lerp(_points[0], _points[1], 1f / 3f), Vector3.Lerp(_points[0], _points[1], 2f / 3f), _points[1] };
-		p = (Vector3[])_points.Clone();
-		iSegments = (p.Length - 1) / 3;
+		tvPoints = (Vector3[])_points.Clone();
+		iSegments = (tvPoints.Length - 1) / 3;
 
 		fCumul = new float[iSegments * SamplesPerSegment + 1];
-		Vector3 vPrev = p[0];
+		Vector3 vPrev = tvPoints[0];
 		for (int i = 1; i < fCumul.Length; i++)
 		{
 			Vector3 v = Evaluate((float)i / SamplesPerSegment);
@@ -68,11 +68,11 @@ public class BaseSpline
 	Vector3 Evaluate(float u)
 	{
 		if (iSegments == 0)
-			return p[0];
+			return tvPoints[0];
 		int s = Mathf.Clamp(Mathf.FloorToInt(u), 0, iSegments - 1);
 		float t = Mathf.Clamp(u - s, 0f, 1f);
 		float mt = 1f - t;
-		Vector3 a = p[s * 3], b = p[s * 3 + 1], c = p[s * 3 + 2], d = p[s * 3 + 3];
+		Vector3 a = tvPoints[s * 3], b = tvPoints[s * 3 + 1], c = tvPoints[s * 3 + 2], d = tvPoints[s * 3 + 3];
 		return a * (mt * mt * mt) + b * (3f * mt * mt * t) + c * (3f * mt * t * t) + d * (t * t * t);
 	}
 

@@ -23,8 +23,8 @@ namespace UnityEngine
 		byte[] pendingBytes;
 
 		bool done;
-		string sError;
-		byte[] aBytes = new byte[0];
+		string mError;
+		byte[] mBytes = new byte[0];
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -98,13 +98,13 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return done; } }
-		public string error { get { return sError; } }
+		public string error { get { return mError; } }
 
 		public string text
 		{
 			get
 			{
-				string s = Encoding.UTF8.GetString(aBytes);
+				string s = Encoding.UTF8.GetString(mBytes);
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
 		}
@@ -136,8 +136,8 @@ namespace UnityEngine
 			for (int i = ready.Count - 1; i >= 0; i--)
 			{
 				WWW w = ready[i];
-				w.aBytes = w.pendingBytes ?? new byte[0];
-				w.sError = w.pendingError;
+				w.mBytes = w.pendingBytes ?? new byte[0];
+				w.mError = w.pendingError;
 				w.done = true;
 			}
 		}
