@@ -263,11 +263,11 @@ namespace Example
 			return p;
 		}
 
-		static AI_Malus Malus(string name, AC.eMalusType type, int size, int height, int yPos, Vector3 center, Vector3 extent, bool keepActive)
+		static AI_Malus Malus(string name, AC.eMalusType type, int size, int height, int yPos, Vector3 center, Vector3 boxSize, bool keepActive)
 		{
 			GameObject go = new GameObject(name);
 			go.layer = LayerMalus;
-			Box(go, center, extent);
+			Box(go, center, boxSize);
 			AI_Malus m = go.AddComponent<AI_Malus>();
 			m.malusType = type;
 			m.iCellSize = size;
@@ -618,8 +618,7 @@ namespace Example
 			{
 				GameObject go = Ui.Child(root, "TutorialBlock" + i);
 				go.transform.localPosition = new Vector3(0f, 0f, i * S);
-				AI_Block b = TrackBlock(go, AC.eBlockType.I, true);
-				tuto.tscrptBlocks[i] = b;
+				tuto.tscrptBlocks[i] = TrackBlock(go, AC.eBlockType.I, true);
 			}
 			AC.eTutorialStep[] steps = { AC.eTutorialStep.SwitchSplineLeft, AC.eTutorialStep.SwitchSplineRight, AC.eTutorialStep.Slide,
 				AC.eTutorialStep.Jump, AC.eTutorialStep.End };

@@ -203,8 +203,7 @@ namespace Example
 		{
 			return Make<GUI_HUD>(s =>
 			{
-				GameObject go = s.gameObject;
-				Ui.Fill(s, go);
+				Ui.Fill(s, s.gameObject);
 				s.goBtnPause.AddComponent<TWEAK_GClusterButtonMessageDestructor>();
 				GameObject icon = new GameObject("BoostIcon");
 				TWEAK_BoostIcone bi = icon.AddComponent<TWEAK_BoostIcone>();
