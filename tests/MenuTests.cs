@@ -1,4 +1,4 @@
-// Jobs 1 to 4 from the start: start-up, main menu, options, sign in, register, skip (game-server stand-in in this process).
+// From the start: start-up, main menu, options, sign in, register, skip (game-server stand-in in this process).
 using System;
 using System.IO;
 using System.Linq;
@@ -9,11 +9,11 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class MenuJobsTests : IDisposable
+public class MenuTests : IDisposable
 {
 	static readonly GameServer.Server server = new GameServer.Server();
 	static readonly string sServer = "http://127.0.0.1:" + server.Start(0);
-	readonly string sPrefs = Path.Combine(Path.GetTempPath(), "menujobs-" + Guid.NewGuid() + ".txt");
+	readonly string sPrefs = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid() + ".txt");
 	readonly IWebProxy oldProxy = HttpClient.DefaultProxy;
 
 	public void Dispose()

@@ -1,4 +1,4 @@
-// Jobs 14 to 17 from the start: the web build, the G-cluster build, the end-menu scene, decor and effects in Level1.
+// From the start: the web build, the G-cluster build, the end-menu scene, decor and effects in Level1.
 using System;
 using System.IO;
 using System.Linq;
@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class PlatformJobsTests
+public class PlatformTests
 {
 	static readonly GameServer.Server server = new GameServer.Server();
 	static readonly int iPort = server.Start(0);

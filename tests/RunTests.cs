@@ -1,4 +1,4 @@
-// Jobs 5, 6, 7, 9 and 10 through the program as it starts: boost selection, a run, boosts in a run, pause, end of a run.
+// Through the program as it starts: boost selection, a run, boosts in a run, pause, end of a run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,11 +12,11 @@ using AC = AdditionnalCollection;
 using Object = UnityEngine.Object;
 
 [Collection("Engine")]
-public class RunJobsTests : IDisposable
+public class RunTests : IDisposable
 {
 	static readonly GameServer.Server server = new GameServer.Server();
 	static readonly string sServer = "http://127.0.0.1:" + server.Start(0);
-	readonly string sPrefs = Path.Combine(Path.GetTempPath(), "runjobs-" + Guid.NewGuid() + ".txt");
+	readonly string sPrefs = Path.Combine(Path.GetTempPath(), "run-" + Guid.NewGuid() + ".txt");
 	readonly IWebProxy oldProxy = HttpClient.DefaultProxy;
 	float fNextMove;
 
@@ -63,7 +63,7 @@ public class RunJobsTests : IDisposable
 	// A new player registered on the server signs in from the boost selection and buys (or gives back) boosts there.
 	void SignInAndBuy(params string[] _tsBoosts)
 	{
-		string sName = "rj" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		string sName = "run" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		LANROREX_StaticFunctions.GetNetworkManager().Register(sName + "@mail.example", sName, "secret1", "secret1", "1990", "5", "17", "", "girl", Store.gameObject, "None");
 		Host.Run(2f);
 		Game.Click("Connect");
@@ -188,17 +188,17 @@ public class RunJobsTests : IDisposable
 		AI_Player p = Play();
 		GUI_HUD hud = Shown<GUI_HUD>();
 		// Moves once the track ahead is clear.
-		int d = 0;
+		int iDir = 0;
 		WaitFor(() =>
 		{
 			Steer(p);
-			d = p.GetPlayerSplineSide() == AC.eSide.Left ? 1 : -1;
+			iDir = p.GetPlayerSplineSide() == AC.eSide.Left ? 1 : -1;
 			return Store.scrptGameManager.GetTotalDistance() > 5 && p.GetPlayerState() == AC.ePlayerState.Run && !Ahead(p, 30f).Any();
 		}, 15f, "a clear stretch");
 		Release();
 		int iSide = (int)p.GetPlayerSplineSide();
-		Game.Execute(d < 0 ? "key left" : "key right");
-		Assert.Equal(iSide + d, (int)p.GetPlayerSplineSide());
+		Game.Execute(iDir < 0 ? "key left" : "key right");
+		Assert.Equal(iSide + iDir, (int)p.GetPlayerSplineSide());
 		Game.Execute("key down");
 		Assert.Equal(AC.ePlayerState.Slide, p.GetPlayerState());
 		Game.Execute("key up"); // buffered until the runner gets up

@@ -18,8 +18,8 @@ public class ScoresShopTests
 	GameServer.Server server;
 	int iPort;
 
-	// Plays a whole job from the start on the platform, against a server of its own, then cleans up.
-	void FromStart(RuntimePlatform _platform, Action _job)
+	// Runs the test body from the start on the platform, against a server of its own, then cleans up.
+	void FromStart(RuntimePlatform _platform, Action _body)
 	{
 		string sPrefs = Path.Combine(Path.GetTempPath(), "scoreshop-" + Guid.NewGuid() + ".txt");
 		IWebProxy oldProxy = HttpClient.DefaultProxy;
@@ -29,7 +29,7 @@ public class ScoresShopTests
 		{
 			Game.Start(new Options { Platform = _platform, PrefsFile = sPrefs, Server = "http://127.0.0.1:" + iPort });
 			PlayerPrefs.SetInt("iQuality", 2);
-			_job();
+			_body();
 		}
 		finally
 		{
@@ -167,7 +167,7 @@ public class ScoresShopTests
 				string sOwn = 5 * (k + 1) + " " + tsUnits[k];
 				Assert.True(Host.RunUntil(() => Live<GUI_HighScoreWindow>().Any(w => w.lblScore.text == sOwn), 10f), "no own row " + sOwn);
 				Host.Run(0.2f);
-				List<GUI_HighScoreWindow> lRows = Rows().ToList();
+				List<GUI_HighScoreWindow> lRows = Rows();
 				Assert.Equal(new[] { "top12", "top11" }, lRows.Take(2).Select(w => w.lblName.text));
 				Assert.Equal(14, lRows.Count);
 				Assert.Equal(new[] { "11", "12", "13" }, lRows.Skip(11).Select(w => w.lblRank.text));
