@@ -883,7 +883,6 @@ public class AI_Player : MonoBehaviour
             }
         }
 
-        float fDst = Vector3.Magnitude(trsfCur.position - scrptSplineFollower.transform.position);
         BezierSplineComponent spline = scrptCurBlock.GetSplineByIndice(iAvaliablePath);
         scrptSplineFollower.SetSpline(spline);
         scrptSplineFollower.StartSpline(false);

@@ -142,7 +142,6 @@ public class GUI_Cursor : GUI_Base {
 				vPrevBtnPosition = vNewBtnPosition;
 
 				Bounds bounds = NGUIMath.CalculateAbsoluteWidgetBounds(trsfBtnToFollow);
-				Rect screenRect = BoundsToScreenRect(bounds);
 
 				Vector3 vPosCursor = vNewBtnPosition;
 				vPosCursor.z = fCursorZ;

@@ -67,7 +67,6 @@ public class GUI_HUD : GUI_Base {
 	 */
 	public void UpdateBillzIcone()
 	{
-		List<AI_Boost>	lBoosts = LANROREX_StaticFunctions.GetDataManager().GetAllBoughtBoost();
 		bool			bBillzX2 = LANROREX_StaticFunctions.GetDataManager().GetBoost(AdditionnalCollection.eBoostType.BillzX2) == null ? false : true;
 
 		if(bBillzX2)

@@ -249,8 +249,6 @@ public class LANROREX_BlockPlacer : MonoBehaviour {
 
 	private string GetBlockByAvailablePath(AI_Block[] _tscrptBlock, AI_Block _scrptPreviousBlock, List<AI_Block> _lCreatedBlocks){
 
-		List<string> sBlockNamesToRand = new List<string>();
-		
 		List<AI_Block> lBlockToRand = new List<AI_Block>();
 		
 		if(_scrptPreviousBlock.GetBlockType() == AdditionnalCollection.eBlockType.T){
