@@ -131,7 +131,7 @@ public class GuiBaseTests
 	public void AchievementsListMarksTheAwardedOnes()
 	{
 		NewScene();
-		LANROREX_DataManager dm = Data();
+		Data();
 		GUI_Achievements ach = MakeScreen<GUI_Achievements>("Achievements");
 		Host.Load(() =>
 		{

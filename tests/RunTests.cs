@@ -259,7 +259,7 @@ public class RunTests : IDisposable
 			Assert.Equal(s == "Resume" ? 1f : 0f, Time.timeScale);
 		}
 		Assert.NotNull(Shown<GUI_BoostSelection>());
-		AI_Player p = Play();
+		Play();
 		Assert.NotEqual(sPlay, data.sCurGameId);
 		Assert.True(Game.Click("Pause"), "pause button after a restart");
 		Game.Click("Resume");
